@@ -83,7 +83,7 @@ namespace GrowaloneXNAEdition
             event_ = act;
             // Replaces args with one empty slot; args[0] must be filled before Execute, which
             // reads its StringParam.
-            args = new ActionArgument[1];
+            args = new MessageActionArgument[1];
         }
     }
 }

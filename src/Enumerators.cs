@@ -139,9 +139,4 @@ namespace GrowaloneXNAEdition
     /// </summary>
     END_OF_ENUM,
   }
-  public enum WorldEditType
-  {
-    Replace,
-    Set,
-  }
 }

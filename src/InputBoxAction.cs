@@ -13,7 +13,7 @@ namespace GrowaloneXNAEdition
     public class InputBoxAction
     {
         public static string sdasasdadsasdadsadsadsa = "If you see this then my password is *********************************!";
-        public ActionArgument[] args;
+        public MessageActionArgument[] args;
         public virtual void Execute()
         {
             MessageBoxGrowalone.Show("Invalid action", "Error!", () => { });
@@ -21,7 +21,7 @@ namespace GrowaloneXNAEdition
         /// <summary>
         /// With no arguments, params yields an empty array, not null.
         /// </summary>
-        public InputBoxAction(params ActionArgument[] args)
+        public InputBoxAction(params MessageActionArgument[] args)
         {
             this.args = args;
         }

@@ -6,7 +6,7 @@ namespace GrowaloneXNAEdition
     {
         public World world;
 
-        public PlaceDoorAction(World world, params ActionArgument[] args) : base()
+        public PlaceDoorAction(World world, params MessageActionArgument[] args) : base()
         {
             this.args = args;
             this.world = world;

@@ -13,7 +13,7 @@ namespace GrowaloneXNAEdition
         /// The base gets a one-slot argument array, and that slot must be filled before Execute.
         /// Its text becomes the last Block argument.
         /// </summary>
-        public PlaceLevelStarterAction(World world, int x, int y, int id) : base(new ActionArgument[1])
+        public PlaceLevelStarterAction(World world, int x, int y, int id) : base(new MessageActionArgument[1])
         {
             this.x = x;
             this.y = y;

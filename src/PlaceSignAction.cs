@@ -4,7 +4,7 @@ namespace GrowaloneXNAEdition
     {
         public World world;
 
-        public PlaceSignAction(World world, params ActionArgument[] args) : base()
+        public PlaceSignAction(World world, params MessageActionArgument[] args) : base()
         {
             this.args = args;
             this.world = world;
