@@ -1160,7 +1160,7 @@ namespace GrowaloneXNAEdition
             spriteBatch.DrawString(defaultFont2, text, new Vector2(rect.X + (rect.Width - size.X) / 2, rect.Y + (rect.Height - size.Y) / 2), Color.White);
         }
 
-        Rectangle WorldListRect(int i)
+        public Rectangle WorldListRect(int i)
         {
             return new Rectangle(20, 300 + i * 28, 320, 24);
         }

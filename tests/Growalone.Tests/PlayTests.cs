@@ -1,0 +1,237 @@
+using System.Linq;
+using GrowaloneXNAEdition;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Growalone.Tests
+{
+    [Collection("game")]
+    public class PlayTests
+    {
+        readonly GameFixture fixture;
+        readonly GrowaloneXNAEdition.Growalone game;
+        readonly int doorX, groundY;
+
+        public PlayTests(GameFixture fixture)
+        {
+            this.fixture = fixture;
+            game = fixture.Game;
+            game.LoadPlayer();
+            game.EnterWorld("play" + System.Guid.NewGuid().ToString("N"));
+            game.world.enemies_.Clear();
+            GrowaloneXNAEdition.Growalone.scriptProcessor.commandQueue.Clear();
+            doorX = game.SpawnPointX;
+            groundY = game.SpawnPointY + 1;
+        }
+
+        int Select(int id, int amount = 5)
+        {
+            game.AddItem(id, amount);
+            game.selectedItem = game.FindItemIndex(id);
+            return game.selectedItem;
+        }
+
+        void Click(int x, int y)
+        {
+            game.UseTile(new Point(x, y), true, true, GameFixture.Frame(GrowaloneXNAEdition.Growalone.PunchInterval));
+        }
+
+        void Punch(int x, int y, int times)
+        {
+            game.selectedItem = 0;
+            for (int i = 0; i < times; i++)
+                game.UseTile(new Point(x, y), true, i == 0, GameFixture.Frame(GrowaloneXNAEdition.Growalone.PunchInterval));
+        }
+
+        [Fact]
+        public void PunchesBreakABlockAtMaxDurabilityAndItsDropsArePickedUp()
+        {
+            int x = doorX + 3;
+            game.playerData.statistics.BlocksBroken = 5;
+            Punch(x, groundY, game.MaxDurability - 1);
+            Assert.True(game.isPunching);
+            Assert.Equal(game.MaxDurability - 1, game.world.Cracks[x, groundY]);
+            Assert.Equal(BlockIDs.GRASS, game.world.Map[x, groundY, 0].ID);
+            Punch(x, groundY, 1);
+            Assert.Equal(0, game.world.Map[x, groundY, 0].ID);
+            Assert.Equal(6, game.playerData.statistics.BlocksBroken);
+            Assert.Equal(2, game.world.worldItems.Count(i => i != null && i.X >= 0));
+
+            int grass = game.Inventory[game.FindItemIndex(BlockIDs.GRASS)].Amount;
+            game.platformer.fPlayerPosX = x;
+            game.platformer.fPlayerPosY = groundY;
+            game.RunOneFrame();
+            Assert.Equal(grass + 1, game.Inventory[game.FindItemIndex(BlockIDs.GRASS)].Amount);
+            Assert.True(game.FindItemIndex(BlockIDs.GRASS + 1) >= 0);
+        }
+
+        [Fact]
+        public void BedrockDoesNotBreak()
+        {
+            Punch(doorX, groundY, game.MaxDurability * 2);
+            Assert.Equal(BlockIDs.BEDROCK, game.world.Map[doorX, groundY, 0].ID);
+        }
+
+        [Fact]
+        public void TheFirstBlockBrokenEarnsAStarOnce()
+        {
+            game.playerData.statistics.BlocksBroken = 0;
+            game.playerData.achievements = new Achievements();
+            int stars = game.playerData.Stars;
+            Punch(doorX - 3, groundY, game.MaxDurability);
+            Punch(doorX - 4, groundY, game.MaxDurability);
+            Assert.Equal(stars + 1, game.playerData.Stars);
+            Assert.NotEmpty(GrowaloneXNAEdition.Growalone.scriptProcessor.commandQueue);
+            GrowaloneXNAEdition.Growalone.scriptProcessor.commandQueue.Clear();
+        }
+
+        [Fact]
+        public void PlacingPutsTheBlockAndDrainsTheSlot()
+        {
+            int slot = Select(BlockIDs.BRICKS, 2);
+            game.playerData.statistics.BlocksPlaced = 3;
+            Click(doorX + 2, groundY - 2);
+            Click(doorX + 2, groundY - 3);
+            Assert.Equal(BlockIDs.BRICKS, game.world.Map[doorX + 2, groundY - 2, 0].ID);
+            Assert.Equal(0, game.Inventory[slot].Amount);
+            Assert.Equal(5, game.playerData.statistics.BlocksPlaced);
+
+            Select(BlockIDs.CAVE_WALL, 1);
+            Click(doorX + 2, groundY - 2);
+            Assert.Equal(BlockIDs.CAVE_WALL, game.world.Map[doorX + 2, groundY - 2, 1].ID);
+        }
+
+        [Fact]
+        public void ASignAsksForItsTextWhichIsCensored()
+        {
+            Select(BlockIDs.SIGN);
+            Click(doorX - 2, groundY - 1);
+            Assert.True(game.inputBoxShown);
+            Assert.Equal(0, game.world.Map[doorX - 2, groundY - 1, 0].ID);
+            foreach (Keys key in new[] { Keys.H, Keys.I, Keys.Space, Keys.S, Keys.H, Keys.I, Keys.T })
+                fixture.Step(key);
+            fixture.Step(Keys.Enter);
+            Assert.False(game.inputBoxShown);
+            Assert.Equal(BlockIDs.SIGN, game.world.Map[doorX - 2, groundY - 1, 0].ID);
+            Assert.Equal("hi ####", game.world.Map[doorX - 2, groundY - 1, 0].StringData[0]);
+        }
+
+        [Fact]
+        public void ASeedGrowsIntoATreeWhoseFruitDropsWhenBroken()
+        {
+            int x = doorX + 4, y = groundY - 1;
+            Select(BlockIDs.GOLDEN_BLOCK + 1);
+            Click(x, y);
+            Block tree = game.world.Map[x, y, 0];
+            Assert.Equal(BlockIDs.TREE, tree.ID);
+            Assert.Equal(BlockIDs.GOLDEN_BLOCK, tree.IntData[0]);
+            for (int i = 0; i < GrowaloneXNAEdition.Growalone.TreeGrowTicks - 1; i++)
+                game.GrowTrees();
+            Assert.Equal(0, tree.IntData[3]);
+            game.GrowTrees();
+            Assert.Equal(1020, tree.IntData[2]);
+            Assert.Equal(1, tree.IntData[3]);
+
+            Punch(x, y, game.MaxDurability);
+            Assert.Equal(0, game.world.Map[x, y, 0].ID);
+            WorldItem fruit = game.world.worldItems.Single(i => i != null && i.ID == BlockIDs.GOLDEN_BLOCK);
+            Assert.InRange(fruit.Amount, 1, ItemData.GetMaxTreeFruitDrop(BlockIDs.GOLDEN_BLOCK));
+        }
+
+        [Fact]
+        public void SeedsSpliceByTheRecipesInEitherOrder()
+        {
+            int x = doorX + 5, y = groundY - 1;
+            Select(BlockIDs.CRYSTAL_BLOCK + 1);
+            Click(x, y);
+            Select(BlockIDs.GOLDEN_BLOCK + 1);
+            Click(x, y);
+            Assert.Equal(126, game.world.Map[x, y, 0].IntData[0]);
+
+            Select(BlockIDs.DIRT + 1);
+            Click(x - 1, y);
+            int seeds = game.Inventory[Select(BlockIDs.ICE + 1)].Amount;
+            Click(x - 1, y);
+            Assert.Equal(BlockIDs.DIRT, game.world.Map[x - 1, y, 0].IntData[0]);
+            Assert.Equal(seeds, game.Inventory[game.selectedItem].Amount);
+            Assert.EndsWith("don't splice.", game.consoleLines.Last().Text);
+        }
+
+        [Fact]
+        public void TheChestTakesTheSelectedStackAndGivesItBack()
+        {
+            int x = doorX + 1, y = groundY - 1;
+            game.world.Map[x, y, 0] = new Block(BlockIDs.CHEST);
+            game.selectedItem = 0;
+            Click(x, y);
+            Assert.True(game.ShowsChestMenu);
+            Assert.Equal(BlockIDs.CHEST, game.world.Map[x, y, 0].ID);
+
+            int slot = Select(BlockIDs.ICE, 7);
+            int amount = game.Inventory[slot].Amount;
+            game.ClickChestSlot(1);
+            Assert.Equal(0, game.Inventory[slot].Amount);
+            Assert.Equal(amount, game.world.Map[x, y, 0].GetItemFromChest(1).Amount);
+            game.ClickChestSlot(1);
+            Assert.Equal(amount, game.Inventory[game.FindItemIndex(BlockIDs.ICE)].Amount);
+            Assert.Equal(0, game.world.Map[x, y, 0].GetItemFromChest(1).ID);
+            game.ShowsChestMenu = false;
+        }
+
+        [Fact]
+        public void ATeleporterDoorTakesThePlayerToTheDoorOfItsDestination()
+        {
+            int y = groundY - 1;
+            game.world.Map[doorX - 6, y, 0] = new Block(BlockIDs.TELEPORTER_DOOR, new DoorData("a", "b", "to b"));
+            game.world.Map[doorX + 6, y, 0] = new Block(BlockIDs.TELEPORTER_DOOR, new DoorData("b", "a", "to a"));
+            game.platformer.fPlayerPosX = doorX - 6;
+            fixture.Step();
+            Assert.Equal(doorX + 6, game.platformer.fPlayerPosX, 1);
+            fixture.Step();
+            Assert.Equal(doorX + 6, game.platformer.fPlayerPosX, 1);
+            Assert.Equal(doorX + 6, game.DoorOpenX);
+        }
+
+        [Fact]
+        public void ACheckpointMovesTheSpawnPoint()
+        {
+            int y = groundY - 1;
+            game.world.Map[doorX + 8, y, 0] = new Block(126);
+            game.platformer.fPlayerPosX = doorX + 8;
+            fixture.Step();
+            Assert.Equal(doorX + 8, game.SpawnPointX);
+            Assert.Equal(y, game.SpawnPointY);
+        }
+
+        [Fact]
+        public void APistonHitFromBelowPushesTheBlockAbove()
+        {
+            int y = groundY - 1;
+            game.world.Map[doorX, y - 2, 0] = new Block(124);
+            game.world.Map[doorX, y - 3, 0] = new Block(BlockIDs.GRANITE);
+            game.platformer.fPlayerVelY = -12;
+            for (int i = 0; i < 30; i++)
+                fixture.Step();
+            Assert.Equal(1, game.world.Map[doorX, y - 2, 0].IntData[1]);
+            Assert.Equal(0, game.world.Map[doorX, y - 3, 0].ID);
+            Assert.Equal(BlockIDs.GRANITE, game.world.Map[doorX, y - 4, 0].ID);
+        }
+
+        [Fact]
+        public void TheWrenchOnTheItemSuckerGivesBackWhatWasPutIn()
+        {
+            int x = doorX + 2, y = groundY - 1;
+            game.world.Map[x, y, 0] = new Block(142);
+            int slot = Select(BlockIDs.ROSE, 3);
+            Click(x, y);
+            Click(x, y);
+            Assert.Equal(1, game.Inventory[slot].Amount);
+            Select(BlockIDs.WRENCH);
+            Click(x, y);
+            Assert.True(game.msgBoxShown);
+            game.AnswerMsgBox(true);
+            Assert.Equal(3, game.Inventory[game.FindItemIndex(BlockIDs.ROSE)].Amount);
+        }
+    }
+}
