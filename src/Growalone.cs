@@ -6,6 +6,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
 
 namespace GrowaloneXNAEdition
 {
@@ -530,19 +531,21 @@ namespace GrowaloneXNAEdition
             foreach (Plugin plugin in plugins)
                 plugin.OnUpdate(this, gameTime);
 
+            // A new press of the left button, as touches for the UI hit tests.
+            TouchCollection clicks = clicked ? VirtualTouchPanel.GetState() : new TouchCollection();
             bool boxOpen = msgBoxShown || inputBoxShown;
-            if (msgBoxShown && clicked)
+            if (msgBoxShown)
             {
-                if (MsgBoxButton(0).Contains(mouse.Position))
+                if (MsgBoxButton(0).IntersectsTouch(clicks))
                     AnswerMsgBox(true);
-                else if (MsgBoxButton(1).Contains(mouse.Position))
+                else if (MsgBoxButton(1).IntersectsTouch(clicks))
                     AnswerMsgBox(false);
             }
             else if (inputBoxShown)
             {
-                if (newKeys.Contains(Keys.Enter) || (clicked && InputBoxButton(0).Contains(mouse.Position)))
+                if (newKeys.Contains(Keys.Enter) || InputBoxButton(0).IntersectsTouch(clicks))
                     AnswerInputBox(true);
-                else if (clicked && InputBoxButton(1).Contains(mouse.Position))
+                else if (InputBoxButton(1).IntersectsTouch(clicks))
                     AnswerInputBox(false);
                 else
                     inputBoxText += TextBoxHelper.Convert(newKeys);
@@ -551,15 +554,15 @@ namespace GrowaloneXNAEdition
             if (screen == ScreenType.WorldSelect)
             {
                 if (!boxOpen)
-                    UpdateWorldSelect(newKeys, mouse.Position, clicked, rightClicked);
+                    UpdateWorldSelect(newKeys, mouse.Position, clicks, rightClicked);
             }
             else if (screen == ScreenType.Playground)
             {
-                UpdatePlayground(gameTime, keyboard, newKeys, mouse, clicked, boxOpen);
+                UpdatePlayground(gameTime, keyboard, newKeys, mouse, clicks, boxOpen);
             }
         }
 
-        public void UpdateWorldSelect(Keys[] newKeys, Point mouse, bool clicked, bool rightClicked)
+        public void UpdateWorldSelect(Keys[] newKeys, Point mouse, TouchCollection clicks, bool rightClicked)
         {
             if (newKeys.Contains(Keys.Enter))
             {
@@ -570,17 +573,17 @@ namespace GrowaloneXNAEdition
             typedWorldName += TextBoxHelper.Convert(newKeys);
             for (int i = 0; i < savedWorlds.Length; i++)
             {
-                if (!WorldListRect(i).Contains(mouse))
-                    continue;
-                if (clicked)
+                if (WorldListRect(i).IntersectsTouch(clicks))
                     EnterWorld(savedWorlds[i]);
-                else if (rightClicked)
+                else if (rightClicked && WorldListRect(i).Contains(mouse))
                     ShowMsgBox(new DeleteWorldAction(ShowMsgBox, savedWorlds[i]), "Delete the world " + savedWorlds[i] + " for good?", "Delete world", BlockIDs.WORLD_LOCK);
+                else
+                    continue;
                 return;
             }
         }
 
-        void UpdatePlayground(GameTime gameTime, KeyboardState keyboard, Keys[] newKeys, MouseState mouse, bool clicked, bool boxOpen)
+        void UpdatePlayground(GameTime gameTime, KeyboardState keyboard, Keys[] newKeys, MouseState mouse, TouchCollection clicks, bool boxOpen)
         {
             foreach (Plugin plugin in plugins)
                 plugin.OnUpdatePG(this, gameTime);
@@ -601,18 +604,16 @@ namespace GrowaloneXNAEdition
                 return;
             if (ShowsChestMenu)
             {
-                if (clicked)
-                    ClickChestMenu(mouse.Position);
+                ClickChestMenu(clicks);
                 return;
             }
             if (mouse.Y >= handleY - 30)
             {
                 isPunching = false;
-                if (clicked)
-                    ClickHud(mouse.Position);
+                ClickHud(clicks);
                 return;
             }
-            UseTile(platformer.MouseToWorld(VirtualTouchPanel.GetState()), mouse.LeftButton == ButtonState.Pressed, clicked, gameTime);
+            UseTile(platformer.MouseToWorld(VirtualTouchPanel.GetState()), mouse.LeftButton == ButtonState.Pressed, clicks.Count > 0, gameTime);
         }
 
         /// <summary>
@@ -968,18 +969,18 @@ namespace GrowaloneXNAEdition
         /// <summary>
         /// Slot and Exit areas as Platformer.DrawChestMenu lays them out.
         /// </summary>
-        void ClickChestMenu(Point mouse)
+        void ClickChestMenu(TouchCollection clicks)
         {
             Rectangle menu = ChestMenuRect();
             Vector2 exit = defaultFont.MeasureString("Exit") / 4f;
-            if (new Rectangle((int)(GraphicsDevice.Viewport.Width - exit.X) / 2 - 5, menu.Y + 155, (int)exit.X + 10, (int)exit.Y + 10).Contains(mouse))
+            if (new Rectangle((int)(GraphicsDevice.Viewport.Width - exit.X) / 2 - 5, menu.Y + 155, (int)exit.X + 10, (int)exit.Y + 10).IntersectsTouch(clicks))
             {
                 ShowsChestMenu = false;
                 return;
             }
             for (int i = 0; i < 5; i++)
             {
-                if (new Rectangle(menu.X + 60 + 40 * i + 320 / 3 + 10, 100 + menu.Y, slot.Width, slot.Height).Contains(mouse))
+                if (new Rectangle(menu.X + 60 + 40 * i + 320 / 3 + 10, 100 + menu.Y, slot.Width, slot.Height).IntersectsTouch(clicks))
                     ClickChestSlot(i);
             }
         }
@@ -1013,17 +1014,17 @@ namespace GrowaloneXNAEdition
             return new Rectangle(GraphicsDevice.Viewport.Width - (HudButtons.Length - i) * 84, handleY - 30, 80, 26);
         }
 
-        void ClickHud(Point mouse)
+        void ClickHud(TouchCollection clicks)
         {
             for (int i = 0; i < Inventory.Length; i++)
             {
-                if (SlotRect(i).Contains(mouse))
+                if (SlotRect(i).IntersectsTouch(clicks))
                     selectedItem = i;
             }
             Action[] actions = { UseSelected, DropSelected, InfoSelected, TrashSelected };
             for (int i = 0; i < HudButtons.Length; i++)
             {
-                if (HudButtonRect(i).Contains(mouse))
+                if (HudButtonRect(i).IntersectsTouch(clicks))
                     actions[i]();
             }
         }

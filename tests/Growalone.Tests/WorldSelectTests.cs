@@ -3,6 +3,7 @@ using System.Linq;
 using GrowaloneXNAEdition;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
 
 namespace Growalone.Tests
@@ -74,12 +75,12 @@ namespace Growalone.Tests
             int index = System.Array.IndexOf(game.savedWorlds, "deleteme");
             Point row = game.WorldListRect(index).Center;
 
-            game.UpdateWorldSelect(new Keys[0], row, false, true);
+            game.UpdateWorldSelect(new Keys[0], row, new TouchCollection(), true);
             Assert.True(game.msgBoxShown);
             game.AnswerMsgBox(false);
             Assert.Contains("deleteme", game.savedWorlds);
 
-            game.UpdateWorldSelect(new Keys[0], row, false, true);
+            game.UpdateWorldSelect(new Keys[0], row, new TouchCollection(), true);
             game.AnswerMsgBox(true);
             Assert.DoesNotContain("deleteme", game.savedWorlds);
             Assert.False(File.Exists(GrowaloneXNAEdition.Growalone.WorldsFolder + "deleteme.gaw"));
