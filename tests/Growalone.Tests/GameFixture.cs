@@ -36,6 +36,16 @@ namespace Growalone.Tests
             Game.UpdateGame(Frame(), new KeyboardState(keys), keys, new MouseState(), false, false);
         }
 
+        /// <summary>
+        /// Adds the item to the inventory and selects its slot.
+        /// </summary>
+        public int Select(int id, int amount = 1)
+        {
+            Game.AddItem(id, amount);
+            Game.selectedItem = Game.FindItemIndex(id);
+            return Game.selectedItem;
+        }
+
         public void Dispose()
         {
             Game.Dispose();

@@ -23,17 +23,10 @@ namespace Growalone.Tests
             GrowaloneXNAEdition.Growalone.scriptProcessor.commandQueue.Clear();
         }
 
-        int Select(int id, int amount = 1)
-        {
-            game.AddItem(id, amount);
-            game.selectedItem = game.FindItemIndex(id);
-            return game.selectedItem;
-        }
-
         [Fact]
         public void TrashEmptiesTheSlotAndCountsTheItemsButNotForInfiniteOnes()
         {
-            int slot = Select(BlockIDs.GRANITE, 4);
+            int slot = fixture.Select(BlockIDs.GRANITE, 4);
             int amount = game.Inventory[slot].Amount;
             int trashed = game.playerData.statistics.HowManyItemsTrashed;
             game.TrashSelected();
@@ -41,7 +34,7 @@ namespace Growalone.Tests
             Assert.Equal(0, game.Inventory[slot].Amount);
             Assert.Equal(trashed + amount, game.playerData.statistics.HowManyItemsTrashed);
 
-            Select(BlockIDs.WRENCH);
+            fixture.Select(BlockIDs.WRENCH);
             game.TrashSelected();
             Assert.False(game.msgBoxShown);
         }
@@ -49,11 +42,11 @@ namespace Growalone.Tests
         [Fact]
         public void TheIronFistGoesOnAndTheSmasherTurnsItIntoScrap()
         {
-            Select(247);
+            fixture.Select(247);
             game.UseSelected();
             Assert.Equal(247, game.Inventory[0].ID);
             int scrap = game.FindItemIndex(246) >= 0 ? game.Inventory[game.FindItemIndex(246)].Amount : 0;
-            int smasher = Select(248, 2);
+            int smasher = fixture.Select(248, 2);
             int smashers = game.Inventory[smasher].Amount;
             game.UseSelected();
             game.AnswerMsgBox(true);
@@ -67,16 +60,16 @@ namespace Growalone.Tests
         public void UsePutsAMaskOnAndOffAndSwitchesTheSuit()
         {
             game.playerData.MaskCloth = 0;
-            Select(280);
+            fixture.Select(280);
             game.UseSelected();
             Assert.Equal(280, game.playerData.MaskCloth);
             game.UseSelected();
             Assert.Equal(0, game.playerData.MaskCloth);
 
-            Select(162);
+            fixture.Select(162);
             game.UseSelected();
             Assert.Equal(1, game.playerData.Set_ID);
-            Select(164);
+            fixture.Select(164);
             game.UseSelected();
             Assert.Equal(0, game.playerData.Set_ID);
         }
@@ -85,7 +78,7 @@ namespace Growalone.Tests
         public void DropPutsTheStackTwoTilesAheadAndInfoCountsReads()
         {
             game.platformer.playerSprite.facesRight = true;
-            int slot = Select(BlockIDs.ICE, 3);
+            int slot = fixture.Select(BlockIDs.ICE, 3);
             int amount = game.Inventory[slot].Amount;
             game.DropSelected();
             Assert.Equal(0, game.Inventory[slot].Amount);
@@ -94,7 +87,7 @@ namespace Growalone.Tests
             Assert.Equal((int)((game.platformer.fPlayerPosX + 2) * 32) + 8, dropped.X);
 
             int reads = game.playerData.statistics.HowManyTimesThePlayerHasReadInfos;
-            Select(BlockIDs.GRASS);
+            fixture.Select(BlockIDs.GRASS);
             game.InfoSelected();
             Assert.True(game.msgBoxShown);
             game.AnswerMsgBox(false);

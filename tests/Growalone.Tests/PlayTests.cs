@@ -25,13 +25,6 @@ namespace Growalone.Tests
             groundY = game.SpawnPointY + 1;
         }
 
-        int Select(int id, int amount = 5)
-        {
-            game.AddItem(id, amount);
-            game.selectedItem = game.FindItemIndex(id);
-            return game.selectedItem;
-        }
-
         void Click(int x, int y)
         {
             game.UseTile(new Point(x, y), true, true, GameFixture.Frame(GrowaloneXNAEdition.Growalone.PunchInterval));
@@ -89,7 +82,7 @@ namespace Growalone.Tests
         [Fact]
         public void PlacingPutsTheBlockAndDrainsTheSlot()
         {
-            int slot = Select(BlockIDs.BRICKS, 2);
+            int slot = fixture.Select(BlockIDs.BRICKS, 2);
             game.playerData.statistics.BlocksPlaced = 3;
             Click(doorX + 2, groundY - 2);
             Click(doorX + 2, groundY - 3);
@@ -97,7 +90,7 @@ namespace Growalone.Tests
             Assert.Equal(0, game.Inventory[slot].Amount);
             Assert.Equal(5, game.playerData.statistics.BlocksPlaced);
 
-            Select(BlockIDs.CAVE_WALL, 1);
+            fixture.Select(BlockIDs.CAVE_WALL, 1);
             Click(doorX + 2, groundY - 2);
             Assert.Equal(BlockIDs.CAVE_WALL, game.world.Map[doorX + 2, groundY - 2, 1].ID);
         }
@@ -105,7 +98,7 @@ namespace Growalone.Tests
         [Fact]
         public void ASignAsksForItsTextWhichIsCensored()
         {
-            Select(BlockIDs.SIGN);
+            fixture.Select(BlockIDs.SIGN);
             Click(doorX - 2, groundY - 1);
             Assert.True(game.inputBoxShown);
             Assert.Equal(0, game.world.Map[doorX - 2, groundY - 1, 0].ID);
@@ -121,7 +114,7 @@ namespace Growalone.Tests
         public void ASeedGrowsIntoATreeWhoseFruitDropsWhenBroken()
         {
             int x = doorX + 4, y = groundY - 1;
-            Select(BlockIDs.GOLDEN_BLOCK + 1);
+            fixture.Select(BlockIDs.GOLDEN_BLOCK + 1);
             Click(x, y);
             Block tree = game.world.Map[x, y, 0];
             Assert.Equal(BlockIDs.TREE, tree.ID);
@@ -143,15 +136,15 @@ namespace Growalone.Tests
         public void SeedsSpliceByTheRecipesInEitherOrder()
         {
             int x = doorX + 5, y = groundY - 1;
-            Select(BlockIDs.CRYSTAL_BLOCK + 1);
+            fixture.Select(BlockIDs.CRYSTAL_BLOCK + 1);
             Click(x, y);
-            Select(BlockIDs.GOLDEN_BLOCK + 1);
+            fixture.Select(BlockIDs.GOLDEN_BLOCK + 1);
             Click(x, y);
             Assert.Equal(126, game.world.Map[x, y, 0].IntData[0]);
 
-            Select(BlockIDs.DIRT + 1);
+            fixture.Select(BlockIDs.DIRT + 1);
             Click(x - 1, y);
-            int seeds = game.Inventory[Select(BlockIDs.ICE + 1)].Amount;
+            int seeds = game.Inventory[fixture.Select(BlockIDs.ICE + 1)].Amount;
             Click(x - 1, y);
             Assert.Equal(BlockIDs.DIRT, game.world.Map[x - 1, y, 0].IntData[0]);
             Assert.Equal(seeds, game.Inventory[game.selectedItem].Amount);
@@ -168,7 +161,7 @@ namespace Growalone.Tests
             Assert.True(game.ShowsChestMenu);
             Assert.Equal(BlockIDs.CHEST, game.world.Map[x, y, 0].ID);
 
-            int slot = Select(BlockIDs.ICE, 7);
+            int slot = fixture.Select(BlockIDs.ICE, 7);
             int amount = game.Inventory[slot].Amount;
             game.ClickChestSlot(1);
             Assert.Equal(0, game.Inventory[slot].Amount);
@@ -223,11 +216,11 @@ namespace Growalone.Tests
         {
             int x = doorX + 2, y = groundY - 1;
             game.world.Map[x, y, 0] = new Block(142);
-            int slot = Select(BlockIDs.ROSE, 3);
+            int slot = fixture.Select(BlockIDs.ROSE, 3);
             Click(x, y);
             Click(x, y);
             Assert.Equal(1, game.Inventory[slot].Amount);
-            Select(BlockIDs.WRENCH);
+            fixture.Select(BlockIDs.WRENCH);
             Click(x, y);
             Assert.True(game.msgBoxShown);
             game.AnswerMsgBox(true);
