@@ -3463,7 +3463,7 @@ namespace GrowaloneXNAEdition
                                 (int)(((sTileY - fOffsetY) * 32)) - 40);
                             Vector2 pooooof = new Vector2((int)(possi.X - (strin.X) / 2), (int)(possi.Y - (strin.Y) / 2));
                             spriteBatch.DrawString(growalone.defaultFont, t.StringData[0],
-                                pooooof, Color.White, 0, Vector2.Zero, growalone.fontSize, SpriteEffects.None, 1);
+                                pooooof, Color.White, 0, Vector2.Zero, growalone.fontSize, SpriteEffects.None, 0);
                         }
                     }
                     Point smueeff = new Point(x + (int)Math.Floor(fOffsetX), y + (int)Math.Floor(fOffsetY));
