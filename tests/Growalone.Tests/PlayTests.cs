@@ -226,5 +226,32 @@ namespace Growalone.Tests
             game.AnswerMsgBox(true);
             Assert.Equal(3, game.Inventory[game.FindItemIndex(BlockIDs.ROSE)].Amount);
         }
+
+        [Fact]
+        public void ALevelStarterAsksAndOkStartsTheTimedLevelThere()
+        {
+            int y = groundY - 1;
+            game.world.Map[doorX + 3, y, 0] = new Block(144, "", "", "Run");
+            game.platformer.fPlayerPosX = doorX + 3;
+            fixture.Step();
+            Assert.True(game.msgBoxShown);
+            game.AnswerMsgBox(true);
+            Assert.True(game.platformer.PlayMode);
+            Assert.Equal(doorX + 3, game.SpawnPointX);
+            game.platformer.EndPlayMode();
+        }
+
+        [Fact]
+        public void TheWrenchCallsABuilderFromAGamerAndShowsThePlayerOnTheirOwnTile()
+        {
+            int x = doorX + 2, y = groundY - 1;
+            game.world.Map[x, y, 0] = new Block(BlockIDs.GAMER_NPC);
+            fixture.Select(BlockIDs.WRENCH);
+            Click(x, y);
+            Assert.IsType<EnemyBuilder>(Assert.Single(game.world.enemies_));
+            Click(doorX, y);
+            Assert.True(game.msgBoxShown);
+            game.AnswerMsgBox(false);
+        }
     }
 }
