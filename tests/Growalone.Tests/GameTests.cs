@@ -1,8 +1,4 @@
-using System.IO;
-using System.Linq;
 using GrowaloneXNAEdition;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace Growalone.Tests
