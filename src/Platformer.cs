@@ -1281,10 +1281,10 @@ namespace GrowaloneXNAEdition
                                     // whole tile and stops the rise.
                                     if (fPlayerVelY < 0)
                                     {
-                                        if (GetSolidity(false, GetTile((int)Math.Floor(fNewPlayerPosX + 0.0f), (int)Math.Floor(fNewPlayerPosY + 0.0f), true), false, true, false, false, 
+                                        if (GetSolidity(true, GetTile((int)Math.Floor(fNewPlayerPosX + 0.0f), (int)Math.Floor(fNewPlayerPosY + 0.0f), true), false, false, false, false, 
                                             (int)Math.Floor(fNewPlayerPosX + 0.0f), 
                                             (int)Math.Floor(fNewPlayerPosY + 1.0f), GetTile((int)Math.Floor(fNewPlayerPosX + 0.0f), (int)Math.Floor(fNewPlayerPosY + 0.0f) - 1), false) == '_' ||
-                                            GetSolidity(false, GetTile((int)Math.Floor(fNewPlayerPosX + 0.9f), (int)Math.Floor(fNewPlayerPosY + 0.0f), true), false, true, false, false, 
+                                            GetSolidity(true, GetTile((int)Math.Floor(fNewPlayerPosX + 0.9f), (int)Math.Floor(fNewPlayerPosY + 0.0f), true), false, false, false, false, 
                                             (int)Math.Floor(fNewPlayerPosX + 0.9f), 
                                             (int)Math.Floor(fNewPlayerPosY + 1.0f), GetTile((int)Math.Floor(fNewPlayerPosX + 0.9f), (int)Math.Floor(fNewPlayerPosY + 0.0f) - 1), false) == '_')
                                         {

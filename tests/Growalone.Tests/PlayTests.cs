@@ -197,18 +197,37 @@ namespace Growalone.Tests
             Assert.Equal(y, game.SpawnPointY);
         }
 
-        [Fact]
-        public void APistonHitFromBelowPushesTheBlockAbove()
+        void JumpIntoTheTileAbove()
         {
-            int y = groundY - 1;
-            game.world.Map[doorX, y - 2, 0] = new Block(124);
-            game.world.Map[doorX, y - 3, 0] = new Block(BlockIDs.GRANITE);
             game.platformer.fPlayerVelY = -12;
             for (int i = 0; i < 30; i++)
                 fixture.Step();
-            Assert.Equal(1, game.world.Map[doorX, y - 2, 0].IntData[1]);
+        }
+
+        [Fact]
+        public void APistonHitFromBelowPushesTheBlockInFrontAndStaysPut()
+        {
+            int y = groundY - 1;
+            Block piston = new Block(124);
+            piston.IntData[0] = 1;
+            game.world.Map[doorX, y - 2, 0] = piston;
+            game.world.Map[doorX + 1, y - 2, 0] = new Block(BlockIDs.DIRT);
+            JumpIntoTheTileAbove();
+            Assert.Same(piston, game.world.Map[doorX, y - 2, 0]);
+            Assert.Equal(1, piston.IntData[1]);
             Assert.Equal(0, game.world.Map[doorX, y - 3, 0].ID);
-            Assert.Equal(BlockIDs.GRANITE, game.world.Map[doorX, y - 4, 0].ID);
+            Assert.Equal(0, game.world.Map[doorX + 1, y - 2, 0].ID);
+            Assert.Equal(BlockIDs.DIRT, game.world.Map[doorX + 2, y - 2, 0].ID);
+        }
+
+        [Fact]
+        public void ASwitchHitFromBelowFlipsOnce()
+        {
+            game.world.Map[doorX, groundY - 3, 0] = new Block(102);
+            game.platformer.fPlayerPosX = doorX + 0.5f;
+            bool on = game.platformer.SwitchingBlockOnPosition;
+            JumpIntoTheTileAbove();
+            Assert.Equal(!on, game.platformer.SwitchingBlockOnPosition);
         }
 
         [Fact]
