@@ -96,7 +96,7 @@ namespace GrowaloneXNAEdition
         List<Plugin> plugins = new List<Plugin>();
 
         float punchTimer = PunchInterval;
-        bool leftMainDoor;
+        bool pressOnWorld;
         Point lastTile;
         KeyboardState prevKeyboard;
         MouseState prevMouse;
@@ -490,7 +490,6 @@ namespace GrowaloneXNAEdition
                         platformer.fPlayerPosX = SpawnPointX = x;
                         platformer.fPlayerPosY = SpawnPointY = y;
                         lastTile = new Point(x, y);
-                        leftMainDoor = false;
                         return;
                     }
                 }
@@ -509,13 +508,13 @@ namespace GrowaloneXNAEdition
             Keys[] newKeys = keyboard.GetPressedKeys().Where(k => !prevKeyboard.IsKeyDown(k) || k == Keys.LeftShift || k == Keys.RightShift).ToArray();
             bool clicked = mouse.LeftButton == ButtonState.Pressed && prevMouse.LeftButton == ButtonState.Released;
             bool rightClicked = mouse.RightButton == ButtonState.Pressed && prevMouse.RightButton == ButtonState.Released;
-            UpdateGame(gameTime, keyboard, newKeys, mouse, clicked, rightClicked);
+            UpdateGame(gameTime, keyboard, newKeys, mouse, VirtualTouchPanel.GetState(), clicked, rightClicked);
             prevKeyboard = keyboard;
             prevMouse = mouse;
             base.Update(gameTime);
         }
 
-        public void UpdateGame(GameTime gameTime, KeyboardState keyboard, Keys[] newKeys, MouseState mouse, bool clicked, bool rightClicked)
+        public void UpdateGame(GameTime gameTime, KeyboardState keyboard, Keys[] newKeys, MouseState mouse, TouchCollection touches, bool clicked, bool rightClicked)
         {
             scriptProcessor.Update(gameTime);
             float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
@@ -532,7 +531,9 @@ namespace GrowaloneXNAEdition
                 plugin.OnUpdate(this, gameTime);
 
             // A new press of the left button, as touches for the UI hit tests.
-            TouchCollection clicks = clicked ? VirtualTouchPanel.GetState() : new TouchCollection();
+            TouchCollection clicks = clicked ? touches : new TouchCollection();
+            if (clicked)
+                pressOnWorld = false;
             bool boxOpen = msgBoxShown || inputBoxShown;
             if (msgBoxShown)
             {
@@ -558,7 +559,7 @@ namespace GrowaloneXNAEdition
             }
             else if (screen == ScreenType.Playground)
             {
-                UpdatePlayground(gameTime, keyboard, newKeys, mouse, clicks, boxOpen);
+                UpdatePlayground(gameTime, keyboard, newKeys, mouse, touches, clicks, boxOpen);
             }
         }
 
@@ -583,11 +584,11 @@ namespace GrowaloneXNAEdition
             }
         }
 
-        void UpdatePlayground(GameTime gameTime, KeyboardState keyboard, Keys[] newKeys, MouseState mouse, TouchCollection clicks, bool boxOpen)
+        void UpdatePlayground(GameTime gameTime, KeyboardState keyboard, Keys[] newKeys, MouseState mouse, TouchCollection touches, TouchCollection clicks, bool boxOpen)
         {
             foreach (Plugin plugin in plugins)
                 plugin.OnUpdatePG(this, gameTime);
-            platformer.Update(gameTime, this, VirtualTouchPanel.GetState());
+            platformer.Update(gameTime, this, touches);
             if (!boxOpen)
                 UpdateChat(newKeys, keyboard);
             if (platformer.Paused)
@@ -605,6 +606,7 @@ namespace GrowaloneXNAEdition
             if (ShowsChestMenu)
             {
                 ClickChestMenu(clicks);
+                SelectSlot(clicks);
                 return;
             }
             if (mouse.Y >= handleY - 30)
@@ -613,7 +615,9 @@ namespace GrowaloneXNAEdition
                 ClickHud(clicks);
                 return;
             }
-            UseTile(platformer.MouseToWorld(VirtualTouchPanel.GetState()), mouse.LeftButton == ButtonState.Pressed, clicks.Count > 0, gameTime);
+            // A press that answered a box or a menu, or began on the HUD, neither punches nor places.
+            pressOnWorld |= clicks.Count > 0;
+            UseTile(platformer.MouseToWorld(touches), pressOnWorld && mouse.LeftButton == ButtonState.Pressed, clicks.Count > 0, gameTime);
         }
 
         /// <summary>
@@ -697,7 +701,7 @@ namespace GrowaloneXNAEdition
 
         /// <summary>
         /// What the tile the player stands in does: doors open, checkpoints move the spawn point,
-        /// the main door leaves the world, teleporter doors and level starters act on stepping in.
+        /// teleporter doors and level starters act on stepping in.
         /// </summary>
         public void UpdateTileEvents()
         {
@@ -715,10 +719,6 @@ namespace GrowaloneXNAEdition
                 SpawnPointX = px;
                 SpawnPointY = py;
             }
-            if (b.ID != BlockIDs.WHITE_DOOR)
-                leftMainDoor = true;
-            else if (leftMainDoor)
-                LeaveWorld();
 
             if (!stepped)
                 return;
@@ -848,12 +848,14 @@ namespace GrowaloneXNAEdition
             if (world.Map[x, y, layer].ID != 0)
                 return;
             MessageActionArgument[] args = { new MessageActionArgument(x), new MessageActionArgument(y), new MessageActionArgument(layer), new MessageActionArgument(id), new MessageActionArgument("") };
+            // The door and level starter actions swallow a bad text and place nothing.
+            Action placedIfThere = () => { if (world.Map[x, y, layer].ID == id) Placed(id); };
             if (ItemData.GetProperty(id, "Sign"))
-                ShowInputBox(new PlaceSignAction(world, args), "What should the sign say?", () => Placed(id));
+                ShowInputBox(new PlaceSignAction(world, args), "What should the sign say?", placedIfThere);
             else if (ItemData.GetProperty(id, "TpDoor"))
-                ShowInputBox(new PlaceDoorAction(world, args), "Door text, as destination:ID:label", () => Placed(id));
+                ShowInputBox(new PlaceDoorAction(world, args), "Door text, as destination:ID:label", placedIfThere);
             else if (ItemData.GetProperty(id, "LevelStart"))
-                ShowInputBox(new PlaceLevelStarterAction(world, x, y, id), "What is the level called?", () => Placed(id));
+                ShowInputBox(new PlaceLevelStarterAction(world, x, y, id), "What is the level called?", placedIfThere);
             else
             {
                 world.Map[x, y, layer] = new Block(id);
@@ -1004,7 +1006,7 @@ namespace GrowaloneXNAEdition
             }
         }
 
-        Rectangle SlotRect(int i)
+        public Rectangle SlotRect(int i)
         {
             return new Rectangle(8 + i * 44, handleY + 6, 40, 40);
         }
@@ -1014,13 +1016,18 @@ namespace GrowaloneXNAEdition
             return new Rectangle(GraphicsDevice.Viewport.Width - (HudButtons.Length - i) * 84, handleY - 30, 80, 26);
         }
 
-        void ClickHud(TouchCollection clicks)
+        void SelectSlot(TouchCollection clicks)
         {
             for (int i = 0; i < Inventory.Length; i++)
             {
                 if (SlotRect(i).IntersectsTouch(clicks))
                     selectedItem = i;
             }
+        }
+
+        void ClickHud(TouchCollection clicks)
+        {
+            SelectSlot(clicks);
             Action[] actions = { UseSelected, DropSelected, InfoSelected, TrashSelected };
             for (int i = 0; i < HudButtons.Length; i++)
             {
@@ -1227,7 +1234,7 @@ namespace GrowaloneXNAEdition
             return new Rectangle(box.Center.X - 110 + i * 120, box.Bottom - 40, 100, 30);
         }
 
-        Rectangle MsgBoxButton(int i)
+        public Rectangle MsgBoxButton(int i)
         {
             return BoxButton(BoxRect(msgBoxMessage), i);
         }

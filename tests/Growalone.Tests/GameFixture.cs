@@ -3,6 +3,7 @@ using System.IO;
 using GrowaloneXNAEdition;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
 
 namespace Growalone.Tests
@@ -33,7 +34,18 @@ namespace Growalone.Tests
         /// </summary>
         public void Step(params Keys[] keys)
         {
-            Game.UpdateGame(Frame(), new KeyboardState(keys), keys, new MouseState(), false, false);
+            Game.UpdateGame(Frame(), new KeyboardState(keys), keys, new MouseState(), new TouchCollection(), false, false);
+        }
+
+        /// <summary>
+        /// One pass of the game's own update with the left button down at that screen point:
+        /// a new press, or one held since the last pass.
+        /// </summary>
+        public void PressAt(Point at, bool newPress = true)
+        {
+            MouseState mouse = new MouseState(at.X, at.Y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+            TouchCollection touches = new TouchCollection(new[] { new TouchLocation(0, TouchLocationState.Pressed, at.ToVector2()) });
+            Game.UpdateGame(Frame(), new KeyboardState(), new Keys[0], mouse, touches, newPress, false);
         }
 
         /// <summary>

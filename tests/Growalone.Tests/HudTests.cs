@@ -114,7 +114,7 @@ namespace Growalone.Tests
             Assert.EndsWith("#### ok", game.consoleLines.Last().Text);
         }
 
-        static void Press(CustomDialogue dialog, string prefix)
+        public static void Press(CustomDialogue dialog, string prefix)
         {
             Button button = dialog.uiElementCollection.Items.OfType<Button>().Single(b => b.text.StartsWith(prefix));
             var handler = (Delegate)typeof(Button).GetField("ClickedFunction", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(button);
@@ -133,11 +133,6 @@ namespace Growalone.Tests
             Press(game.pauseDialog, "Resume");
             Assert.False(game.platformer.Paused);
             game.playerData.Experimental3D = false;
-
-            game.platformer.Paused = true;
-            fixture.Step();
-            Press(game.pauseDialog, "Exit world");
-            Assert.Equal(ScreenType.WorldSelect, game.screen);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System.Linq;
 using GrowaloneXNAEdition;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
 
 namespace Growalone.Tests
@@ -152,7 +153,7 @@ namespace Growalone.Tests
         }
 
         [Fact]
-        public void TheChestTakesTheSelectedStackAndGivesItBack()
+        public void WithTheChestOpenTheBarSelectsAStackThatTheChestTakesAndGivesBack()
         {
             int x = doorX + 1, y = groundY - 1;
             game.world.Map[x, y, 0] = new Block(BlockIDs.CHEST);
@@ -161,8 +162,11 @@ namespace Growalone.Tests
             Assert.True(game.ShowsChestMenu);
             Assert.Equal(BlockIDs.CHEST, game.world.Map[x, y, 0].ID);
 
-            int slot = fixture.Select(BlockIDs.ICE, 7);
+            game.AddItem(BlockIDs.ICE, 7);
+            int slot = game.FindItemIndex(BlockIDs.ICE);
             int amount = game.Inventory[slot].Amount;
+            fixture.PressAt(game.SlotRect(slot).Center);
+            Assert.Equal(slot, game.selectedItem);
             game.ClickChestSlot(1);
             Assert.Equal(0, game.Inventory[slot].Amount);
             Assert.Equal(amount, game.world.Map[x, y, 0].GetItemFromChest(1).Amount);
@@ -170,6 +174,41 @@ namespace Growalone.Tests
             Assert.Equal(amount, game.Inventory[game.FindItemIndex(BlockIDs.ICE)].Amount);
             Assert.Equal(0, game.world.Map[x, y, 0].GetItemFromChest(1).ID);
             game.ShowsChestMenu = false;
+        }
+
+        [Fact]
+        public void TheClickOnABoxsOkDoesNotCrackTheTileBehindItButANewPressDoes()
+        {
+            game.selectedItem = 0;
+            game.ShowMsgBox(new DefaultMsgAction(), "Hello", "Test", 0);
+            Point ok = game.MsgBoxButton(0).Center;
+            Point tile = game.platformer.MouseToWorld(new TouchCollection(new[] { new TouchLocation(0, TouchLocationState.Pressed, ok.ToVector2()) }));
+            game.world.Map[tile.X, tile.Y, 0] = new Block(BlockIDs.GRANITE);
+            fixture.PressAt(ok);
+            Assert.False(game.msgBoxShown);
+            for (int i = 0; i < 40; i++)
+                fixture.PressAt(ok, false);
+            Assert.Equal(0, game.world.Cracks[tile.X, tile.Y]);
+
+            fixture.PressAt(ok);
+            for (int i = 0; i < 40; i++)
+                fixture.PressAt(ok, false);
+            Assert.True(game.world.Cracks[tile.X, tile.Y] > 0);
+        }
+
+        [Fact]
+        public void ADoorTextThatPlacesNoDoorKeepsItInTheInventory()
+        {
+            int x = doorX - 2, y = groundY - 1;
+            int slot = fixture.Select(BlockIDs.TELEPORTER_DOOR);
+            int doors = game.Inventory[slot].Amount, placed = game.playerData.statistics.BlocksPlaced;
+            Click(x, y);
+            foreach (Keys key in new[] { Keys.A, Keys.B, Keys.C, Keys.Enter })
+                fixture.Step(key);
+            Assert.False(game.inputBoxShown);
+            Assert.Equal(0, game.world.Map[x, y, 0].ID);
+            Assert.Equal(doors, game.Inventory[slot].Amount);
+            Assert.Equal(placed, game.playerData.statistics.BlocksPlaced);
         }
 
         [Fact]

@@ -53,16 +53,23 @@ namespace Growalone.Tests
         }
 
         [Fact]
-        public void SteppingBackOntoTheMainDoorLeavesTheWorld()
+        public void ARespawnOnTheMainDoorStaysInTheWorldAndExitWorldSavesIt()
         {
             game.EnterWorld("doorworld");
-            int doorX = game.SpawnPointX, doorY = game.SpawnPointY;
-            fixture.Step();
-            Assert.Equal(ScreenType.Playground, game.screen);
+            int doorX = game.SpawnPointX;
             game.platformer.fPlayerPosX = doorX + 1;
             fixture.Step();
-            game.platformer.fPlayerPosX = doorX;
+            game.world.enemies_.Clear();
+            game.platformer.bDead = true;
+            for (int i = 0; i < 200 && game.platformer.bDead; i++)
+                fixture.Step();
+            Assert.False(game.platformer.bDead);
+            Assert.Equal(doorX, game.platformer.fPlayerPosX, 1);
+            Assert.Equal(ScreenType.Playground, game.screen);
+
+            game.platformer.Paused = true;
             fixture.Step();
+            HudTests.Press(game.pauseDialog, "Exit world");
             Assert.Equal(ScreenType.WorldSelect, game.screen);
             Assert.True(File.Exists(GrowaloneXNAEdition.Growalone.WorldsFolder + "doorworld.gaw"));
         }
