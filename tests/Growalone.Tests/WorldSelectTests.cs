@@ -66,6 +66,7 @@ namespace Growalone.Tests
             Assert.False(game.platformer.bDead);
             Assert.Equal(doorX, game.platformer.fPlayerPosX, 1);
             Assert.Equal(ScreenType.Playground, game.screen);
+            Assert.False(File.Exists(GrowaloneXNAEdition.Growalone.WorldsFolder + "doorworld.gaw"));
 
             game.platformer.Paused = true;
             fixture.Step();
