@@ -92,36 +92,38 @@ namespace GrowaloneXNAEdition
         public static Texture2D ConnectLocked(byte[,] Map, int ID, Growalone ga, int BlockX, int BlockY)
         {
             Texture2D tex;
+            // Outside the map counts as not locked, so tiles on the edge connect too.
+            int At(int x, int y) => x >= 0 && y >= 0 && x < Map.GetLength(0) && y < Map.GetLength(1) ? Map[x, y] : 0;
 
-            if (Map[BlockX, BlockY - 1] == ID && Map[BlockX - 1, BlockY] == ID && Map[BlockX + 1, BlockY] == ID && Map[BlockX, BlockY + 1] == ID)
+            if (At(BlockX, BlockY - 1) == ID && At(BlockX - 1, BlockY) == ID && At(BlockX + 1, BlockY) == ID && At(BlockX, BlockY + 1) == ID)
                 tex = ga.LockedTile[1];
-            else if (Map[BlockX, BlockY - 1] == ID && Map[BlockX - 1, BlockY] != ID && Map[BlockX + 1, BlockY] == ID && Map[BlockX, BlockY + 1] == ID)
+            else if (At(BlockX, BlockY - 1) == ID && At(BlockX - 1, BlockY) != ID && At(BlockX + 1, BlockY) == ID && At(BlockX, BlockY + 1) == ID)
                 tex = ga.LockedTile[2];
-            else if (Map[BlockX, BlockY - 1] == ID && Map[BlockX - 1, BlockY] == ID && Map[BlockX + 1, BlockY] != ID && Map[BlockX, BlockY + 1] == ID)
+            else if (At(BlockX, BlockY - 1) == ID && At(BlockX - 1, BlockY) == ID && At(BlockX + 1, BlockY) != ID && At(BlockX, BlockY + 1) == ID)
                 tex = ga.LockedTile[3];
-            else if (Map[BlockX, BlockY - 1] == ID && Map[BlockX - 1, BlockY] == ID && Map[BlockX + 1, BlockY] == ID && Map[BlockX, BlockY + 1] != ID)
+            else if (At(BlockX, BlockY - 1) == ID && At(BlockX - 1, BlockY) == ID && At(BlockX + 1, BlockY) == ID && At(BlockX, BlockY + 1) != ID)
                 tex = ga.LockedTile[4];
-            else if (Map[BlockX, BlockY - 1] != ID && Map[BlockX - 1, BlockY] == ID && Map[BlockX + 1, BlockY] == ID && Map[BlockX, BlockY + 1] == ID)
+            else if (At(BlockX, BlockY - 1) != ID && At(BlockX - 1, BlockY) == ID && At(BlockX + 1, BlockY) == ID && At(BlockX, BlockY + 1) == ID)
                 tex = ga.LockedTile[5];
-            else if (Map[BlockX, BlockY - 1] != ID && Map[BlockX - 1, BlockY] != ID && Map[BlockX + 1, BlockY] == ID && Map[BlockX, BlockY + 1] != ID)
+            else if (At(BlockX, BlockY - 1) != ID && At(BlockX - 1, BlockY) != ID && At(BlockX + 1, BlockY) == ID && At(BlockX, BlockY + 1) != ID)
                 tex = ga.LockedTile[6];
-            else if (Map[BlockX, BlockY - 1] != ID && Map[BlockX - 1, BlockY] == ID && Map[BlockX + 1, BlockY] != ID && Map[BlockX, BlockY + 1] != ID)
+            else if (At(BlockX, BlockY - 1) != ID && At(BlockX - 1, BlockY) == ID && At(BlockX + 1, BlockY) != ID && At(BlockX, BlockY + 1) != ID)
                 tex = ga.LockedTile[7];
-            else if (Map[BlockX, BlockY - 1] != ID && Map[BlockX - 1, BlockY] == ID && Map[BlockX + 1, BlockY] == ID && Map[BlockX, BlockY + 1] != ID)
+            else if (At(BlockX, BlockY - 1) != ID && At(BlockX - 1, BlockY) == ID && At(BlockX + 1, BlockY) == ID && At(BlockX, BlockY + 1) != ID)
                 tex = ga.LockedTile[8];
-            else if (Map[BlockX, BlockY - 1] == ID && Map[BlockX - 1, BlockY] != ID && Map[BlockX + 1, BlockY] != ID && Map[BlockX, BlockY + 1] == ID)
+            else if (At(BlockX, BlockY - 1) == ID && At(BlockX - 1, BlockY) != ID && At(BlockX + 1, BlockY) != ID && At(BlockX, BlockY + 1) == ID)
                 tex = ga.LockedTile[9];
-            else if (Map[BlockX, BlockY - 1] != ID && Map[BlockX - 1, BlockY] != ID && Map[BlockX + 1, BlockY] == ID && Map[BlockX, BlockY + 1] == ID)
+            else if (At(BlockX, BlockY - 1) != ID && At(BlockX - 1, BlockY) != ID && At(BlockX + 1, BlockY) == ID && At(BlockX, BlockY + 1) == ID)
                 tex = ga.LockedTile[10];
-            else if (Map[BlockX, BlockY - 1] != ID && Map[BlockX - 1, BlockY] == ID && Map[BlockX + 1, BlockY] != ID && Map[BlockX, BlockY + 1] == ID)
+            else if (At(BlockX, BlockY - 1) != ID && At(BlockX - 1, BlockY) == ID && At(BlockX + 1, BlockY) != ID && At(BlockX, BlockY + 1) == ID)
                 tex = ga.LockedTile[11];
-            else if (Map[BlockX, BlockY - 1] == ID && Map[BlockX - 1, BlockY] != ID && Map[BlockX + 1, BlockY] == ID && Map[BlockX, BlockY + 1] != ID)
+            else if (At(BlockX, BlockY - 1) == ID && At(BlockX - 1, BlockY) != ID && At(BlockX + 1, BlockY) == ID && At(BlockX, BlockY + 1) != ID)
                 tex = ga.LockedTile[12];
-            else if (Map[BlockX, BlockY - 1] == ID && Map[BlockX - 1, BlockY] == ID && Map[BlockX + 1, BlockY] != ID && Map[BlockX, BlockY + 1] != ID)
+            else if (At(BlockX, BlockY - 1) == ID && At(BlockX - 1, BlockY) == ID && At(BlockX + 1, BlockY) != ID && At(BlockX, BlockY + 1) != ID)
                 tex = ga.LockedTile[13];
-            else if (Map[BlockX, BlockY - 1] == ID && Map[BlockX - 1, BlockY] != ID && Map[BlockX + 1, BlockY] != ID && Map[BlockX, BlockY + 1] != ID)
+            else if (At(BlockX, BlockY - 1) == ID && At(BlockX - 1, BlockY) != ID && At(BlockX + 1, BlockY) != ID && At(BlockX, BlockY + 1) != ID)
                 tex = ga.LockedTile[14];
-            else if (Map[BlockX, BlockY - 1] != ID && Map[BlockX - 1, BlockY] != ID && Map[BlockX + 1, BlockY] != ID && Map[BlockX, BlockY + 1] == ID)
+            else if (At(BlockX, BlockY - 1) != ID && At(BlockX - 1, BlockY) != ID && At(BlockX + 1, BlockY) != ID && At(BlockX, BlockY + 1) == ID)
                 tex = ga.LockedTile[15];
             else
                 tex = ga.LockedTile[0];

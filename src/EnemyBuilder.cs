@@ -41,9 +41,9 @@ namespace GrowaloneXNAEdition
                     if (ChatTimer >= 5.0f)
                     {
                         game.ConsoleWrite("<" + Name + "> I can't reach you! Come down" + (isPolite ? " please!" : "!"));
-                        // Subtracting instead of zeroing keeps the leftover time, so messages stay
-                        // on a 5 second rhythm.
-                        ChatTimer -= 5.0f;
+                        // Keeping the remainder instead of zeroing keeps the leftover time, so
+                        // messages stay on a 5 second rhythm and a long silence gives one, not many.
+                        ChatTimer %= 5.0f;
                     }
                 }
             }
@@ -74,7 +74,7 @@ namespace GrowaloneXNAEdition
                 if (ChatTimer >= 5.0f)
                 {
                     game.ConsoleWrite("<" + Name + "> Hi there!");
-                    ChatTimer -= 5.0f;
+                    ChatTimer %= 5.0f;
                 }
             }
         }

@@ -169,7 +169,7 @@ namespace GrowaloneXNAEdition
                     growalone.platformer.fPlayerVelY = 0.0f;
                     grounded = true;
                 }
-                else if (growalone.platformer.fPlayerVelY < 0.0f && growalone.platformer.fPlayerPosY >= Y + 1.0f)
+                else if (growalone.platformer.fPlayerVelY < 0.0f && growalone.platformer.fPlayerPosY > Y)
                 {
                     growalone.platformer.fPlayerPosY = Y + 1.0f;
                     growalone.platformer.fPlayerVelY = 0.0f;

@@ -26,16 +26,19 @@ namespace GrowaloneXNAEdition
 		{
 			int ofx = 0;
 			int ofy = 0;
+			int width = 0;
 			for(int i = 0; i < text.Length; i++){
 				Char c = text[i];
 				if (c != '\n') {
 
 					ofx += (int)LetterWidth * (int)scale;
+					width = Math.Max(width, ofx);
 				} else {
+					ofx = 0;
 					ofy += (int)LetterWidth * (int)scale;
 				}
 			}
-			return new Vector2(ofx, ofy);
+			return new Vector2(width, ofy);
 		}
 		/// <summary>
 		/// (int)scale truncates, so 1.5 draws at 1x and anything below 1 draws nothing.

@@ -883,13 +883,12 @@ namespace GrowaloneXNAEdition
         }
 
         /// <summary>
-        /// Marks world.Locked in a rectangle, kept off the world's outer ring because
-        /// BlockConnection.ConnectLocked reads the four neighbours of every locked tile.
+        /// Marks world.Locked in a rectangle, cut to the world.
         /// </summary>
         void Lock(int x1, int y1, int x2, int y2)
         {
-            for (int x = Math.Max(1, x1); x <= Math.Min(world.Width - 2, x2); x++)
-                for (int y = Math.Max(1, y1); y <= Math.Min(world.Height - 2, y2); y++)
+            for (int x = Math.Max(0, x1); x <= Math.Min(world.Width - 1, x2); x++)
+                for (int y = Math.Max(0, y1); y <= Math.Min(world.Height - 1, y2); y++)
                     world.Locked[x, y] = 1;
         }
 

@@ -13,7 +13,7 @@ namespace GrowaloneXNAEdition
         /// </summary>
         public static float MoveTowards(float current, float target, float speed)
         {
-            return current < target ? current + speed : target;
+            return current < target ? MathHelper.Min(current + speed, target) : target;
         }
     }
 }

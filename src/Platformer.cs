@@ -1281,10 +1281,10 @@ namespace GrowaloneXNAEdition
                                     // whole tile and stops the rise.
                                     if (fPlayerVelY < 0)
                                     {
-                                        if (GetSolidity(true, GetTile((int)Math.Floor(fNewPlayerPosX + 0.0f), (int)Math.Floor(fNewPlayerPosY + 0.0f), true), false, false, false, false, 
+                                        if (GetSolidity(false, GetTile((int)Math.Floor(fNewPlayerPosX + 0.0f), (int)Math.Floor(fNewPlayerPosY + 0.0f), true), true, false, false, false, 
                                             (int)Math.Floor(fNewPlayerPosX + 0.0f), 
                                             (int)Math.Floor(fNewPlayerPosY + 1.0f), GetTile((int)Math.Floor(fNewPlayerPosX + 0.0f), (int)Math.Floor(fNewPlayerPosY + 0.0f) - 1), false) == '_' ||
-                                            GetSolidity(true, GetTile((int)Math.Floor(fNewPlayerPosX + 0.9f), (int)Math.Floor(fNewPlayerPosY + 0.0f), true), false, false, false, false, 
+                                            GetSolidity(false, GetTile((int)Math.Floor(fNewPlayerPosX + 0.9f), (int)Math.Floor(fNewPlayerPosY + 0.0f), true), true, false, false, false, 
                                             (int)Math.Floor(fNewPlayerPosX + 0.9f), 
                                             (int)Math.Floor(fNewPlayerPosY + 1.0f), GetTile((int)Math.Floor(fNewPlayerPosX + 0.9f), (int)Math.Floor(fNewPlayerPosY + 0.0f) - 1), false) == '_')
                                         {
@@ -1890,9 +1890,9 @@ namespace GrowaloneXNAEdition
                 case 9:
                     {
                         // A type-9 tile throws the player back at four times their horizontal
-                        // speed and costs one hit on every contact. Unlike the other overload,
-                        // this one does not check player, so an enemy's contact costs the player a
-                        // hit.
+                        // speed and costs one hit on every contact; as in the other overload, only
+                        // the player's own checks count, not probes or enemies.
+                        if (!player) return '#';
                         if (left | right && !bDead)
                         {
                             fPlayerVelX = -fPlayerVelX * 4;
@@ -2069,8 +2069,8 @@ namespace GrowaloneXNAEdition
         }
 
         /// <summary>
-        /// Same as the overload above, except case 10 never looks at the tile above, poles (13)
-        /// return '|', and type-9 damage applies only when player is true.
+        /// Same as the overload above, except case 10 never looks at the tile above and poles (13)
+        /// return '|'.
         /// </summary>
         public char GetSolidity(bool player, Block t, bool down, bool up, bool left, bool right, int tileX, int tileY, bool standardCollision, Enemy enemy = null)
         {
@@ -3114,12 +3114,12 @@ namespace GrowaloneXNAEdition
                             {
                                 if (st == stAbove)
                                 {
-                                    spriteBatch.Draw(spriteTiles[st, 0], new Rectangle((int)(x * nTileWidth - xoffset) + 16, (int)(y * nTileHeight - yoffset) + 16, spriteTiles[st, 0].Width, spriteTiles[st, 0].Height), Color.White);
+                                    spriteBatch.Draw(spriteTiles[st, 0], new Rectangle((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset), spriteTiles[st, 0].Width, spriteTiles[st, 0].Height), Color.White);
                                 }
                                 else
                                 {
-                                    spriteBatch.Draw(spriteTiles[st, 0], new Rectangle((int)(x * nTileWidth - xoffset) + 16, (int)(y * nTileHeight - yoffset) + 16, spriteTiles[st, 0].Width, spriteTiles[st, 0].Height), Color.White);
-                                    spriteBatch.Draw(spriteTiles[250, 0], new Rectangle((int)(x * nTileWidth - xoffset) + 16, (int)(y * nTileHeight - yoffset) + 16, spriteTiles[250, 0].Width, spriteTiles[250, 0].Height), Color.White);
+                                    spriteBatch.Draw(spriteTiles[st, 0], new Rectangle((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset), spriteTiles[st, 0].Width, spriteTiles[st, 0].Height), Color.White);
+                                    spriteBatch.Draw(spriteTiles[250, 0], new Rectangle((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset), spriteTiles[250, 0].Width, spriteTiles[250, 0].Height), Color.White);
                                 }
                             }
                             else if (ItemData.GetProperty(st, "TableProp"))
@@ -3220,7 +3220,7 @@ namespace GrowaloneXNAEdition
                             }
                             else if (ItemData.GetProperty(st, "CountryFlag"))
                             {
-                                if ((0.985f < cts4 && 0.995f > cts4))
+                                if ((0.985f < cts4 && 0.995f > cts4) || !growalone.playerData.Experimental3D)
                                 {
                                     spriteBatch.Draw(spriteTiles[st, 0], new Vector2((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset)), null, Color.White, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
                                     Texture2D tmp = spriteTiles[st, 0];
@@ -3524,7 +3524,7 @@ namespace GrowaloneXNAEdition
                     {
                         if (ItemData.GetProperty(growalone.playerData.WingCloth, "SeparatePicture"))
                         {
-                            spriteBatch.Draw(spriteTiles[growalone.playerData.WingCloth, 0], new Rectangle((int)((fPlayerPosX - fOffsetX) * nTileWidth),
+                            spriteBatch.Draw(spriteTiles[growalone.playerData.WingCloth, 1], new Rectangle((int)((fPlayerPosX - fOffsetX) * nTileWidth),
                                 (int)((fPlayerPosY - fOffsetY) * nTileHeight), nTileWidth, nTileHeight), null,
                                 Color.White, 0.0f, Vector2.Zero, headMaskSE, 0.0f);
                         }

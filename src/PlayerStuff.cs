@@ -284,7 +284,7 @@ namespace GrowaloneXNAEdition
                 if (velocityY < 0)
                 {
                     // Head hit: upward speed is cancelled and Y snaps below the ceiling tile.
-                    if (ItemData.GetSolidity(GetTile(game, fPotentialX + 0.0f, fPotentialY)) != 0 || ItemData.GetSolidity(GetTile(game, fPotentialX + 1.0f, fPotentialY)) != 0)
+                    if (ItemData.GetSolidity(GetTile(game, fPotentialX + 0.0f, fPotentialY)) != 0 || ItemData.GetSolidity(GetTile(game, fPotentialX + 0.9f, fPotentialY)) != 0)
                     {
                         velocityY = 0;
                         fPotentialY = (float)Math.Floor(fPotentialY + 1);
@@ -294,7 +294,7 @@ namespace GrowaloneXNAEdition
                 {
                     // Feet are at Y+1; landing snaps Y to the whole tile and calls OnTouchGround
                     // on every sub-step that still presses into the ground.
-                    if (ItemData.GetSolidity(GetTile(game, fPotentialX + 0.0f, fPotentialY + 1.0f)) != 0 || ItemData.GetSolidity(GetTile(game, fPotentialX + 1.0f, fPotentialY + 1.0f)) != 0)
+                    if (ItemData.GetSolidity(GetTile(game, fPotentialX + 0.0f, fPotentialY + 1.0f)) != 0 || ItemData.GetSolidity(GetTile(game, fPotentialX + 0.9f, fPotentialY + 1.0f)) != 0)
                     {
                         velocityY = 0;
                         fPotentialY = (float)Math.Floor(fPotentialY);

@@ -18,29 +18,24 @@ namespace GrowaloneXNAEdition
 
         public void Load(string FileName)
         {
-            // LoadFrom puts the assembly in the current AppDomain, so the scan below finds its
-            // types.
-            Assembly.LoadFrom(FileName);
+            Assembly asm = Assembly.LoadFrom(FileName);
 
-            // Scans every loaded assembly, not only the file just loaded. Each matching type is
-            // instantiated, and the last one found replaces any earlier one.
-            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+            // Scans only the file just loaded. Each matching type is instantiated, and the last
+            // one found replaces any earlier one.
+            foreach (Type type in asm.GetTypes())
             {
-                foreach (Type type in asm.GetTypes())
+                if (type.GetInterface("PluginInterface") != null)
                 {
-                    if (type.GetInterface("PluginInterface") != null)
+                    try
                     {
-                        try
-                        {
 
-                            // A creation error is shown in a message box and the scan goes on. The
-                            // field keeps whatever instance it held before.
-                            this.pluginInterface = Activator.CreateInstance(type) as PluginInterface;
-                        }
-                        catch (Exception err)
-                        {
-                            MessageBox.Show(err.ToString());
-                        }
+                        // A creation error is shown in a message box and the scan goes on. The
+                        // field keeps whatever instance it held before.
+                        this.pluginInterface = Activator.CreateInstance(type) as PluginInterface;
+                    }
+                    catch (Exception err)
+                    {
+                        MessageBox.Show(err.ToString());
                     }
                 }
             }

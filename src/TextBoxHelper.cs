@@ -53,9 +53,8 @@ namespace GrowaloneXNAEdition
                 {
                     if (ret.Length > 0)
                     {
-                        char[] chars = ret.ToCharArray();
+                        char[] chars = ret.ToCharArray(0, ret.Length - 1);
                         ret = "";
-                        chars[chars.Length - 1] = ' ';
 
                         foreach (char c in chars)
                         {

@@ -51,7 +51,7 @@ namespace GrowaloneXNAEdition
             if(colorUpper.Length == 4)
             {
                 // The first of four characters is skipped whatever it is. Short forms multiply
-                // each digit by 16, so "#F80" gives 240, 128, 0, and full 255 is unreachable.
+                // each digit by 17, so "#F80" gives 255, 136, 0.
                 System.Text.StringBuilder re = new System.Text.StringBuilder("a");
                 System.Text.StringBuilder gr = new System.Text.StringBuilder("a");
                 System.Text.StringBuilder bl = new System.Text.StringBuilder("a");
@@ -59,7 +59,7 @@ namespace GrowaloneXNAEdition
                 gr[0] = colorUpper[2];
                 bl[0] = colorUpper[3];
 
-                return Color.FromNonPremultiplied(int.Parse(re.ToString(), System.Globalization.NumberStyles.HexNumber) * 16, int.Parse(gr.ToString(), System.Globalization.NumberStyles.HexNumber) * 16, int.Parse(bl.ToString(), System.Globalization.NumberStyles.HexNumber) * 16, 255);
+                return Color.FromNonPremultiplied(int.Parse(re.ToString(), System.Globalization.NumberStyles.HexNumber) * 17, int.Parse(gr.ToString(), System.Globalization.NumberStyles.HexNumber) * 17, int.Parse(bl.ToString(), System.Globalization.NumberStyles.HexNumber) * 17, 255);
             }else if(colorUpper.Length == 3)
             {
                 System.Text.StringBuilder re = new System.Text.StringBuilder("a");
@@ -69,7 +69,7 @@ namespace GrowaloneXNAEdition
                 gr[0] = colorUpper[1];
                 bl[0] = colorUpper[2];
 
-                return Color.FromNonPremultiplied(int.Parse(re.ToString(), System.Globalization.NumberStyles.HexNumber) * 16, int.Parse(gr.ToString(), System.Globalization.NumberStyles.HexNumber) * 16, int.Parse(bl.ToString(), System.Globalization.NumberStyles.HexNumber) * 16, 255);
+                return Color.FromNonPremultiplied(int.Parse(re.ToString(), System.Globalization.NumberStyles.HexNumber) * 17, int.Parse(gr.ToString(), System.Globalization.NumberStyles.HexNumber) * 17, int.Parse(bl.ToString(), System.Globalization.NumberStyles.HexNumber) * 17, 255);
             }
 
 
@@ -206,7 +206,7 @@ namespace GrowaloneXNAEdition
             // held over the box raises the event again.
             if (new Rectangle((int)pos.X, (int)pos.Y, Size.X, Size.Y).Contains(cursorPos) && mouseState.LeftButton == Microsoft.Xna.Framework.Input.ButtonState.Pressed)
             {
-                ClickedFunction();
+                ClickedFunction?.Invoke();
                 return "ButtonClickEvent";
             }
             else
@@ -270,7 +270,7 @@ namespace GrowaloneXNAEdition
             // press.
             if(new Rectangle((int)pos.X, (int)pos.Y, Size.X, Size.Y).Contains(cursorPos) && mouseState.LeftButton == Microsoft.Xna.Framework.Input.ButtonState.Pressed)
             {
-                ClickedFunction();
+                ClickedFunction?.Invoke();
                 return "ButtonClickEvent";
             }
             else

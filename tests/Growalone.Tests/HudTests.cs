@@ -3,6 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using GrowaloneXNAEdition;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -144,6 +147,29 @@ namespace Growalone.Tests
             game.LoadPlugins();
             fixture.Step();
             Assert.Contains(game.consoleLines, line => line.Text == "Test plugin updated");
+
+            Plugin own = new Plugin();
+            own.Load(typeof(HudTests).Assembly.Location);
+            own.OnUpdate(game, GameFixture.Frame());
+            Assert.Equal("Tests plugin updated", game.consoleLines.Last().Text);
+        }
+    }
+
+    /// <summary>
+    /// A second plugin, in the tests' own file.
+    /// </summary>
+    public class TestsPlugin : PluginInterface
+    {
+        public void OnStart(SpriteBatch spriteBatch, GraphicsDevice graphicsDevice, ContentManager contentManager, GrowaloneXNAEdition.Growalone growalone) { }
+        public void OnLoadContent(ContentManager contentManager, GrowaloneXNAEdition.Growalone growalone) { }
+        public void OnLoadGame(GrowaloneXNAEdition.Growalone growalone) { }
+        public void OnDraw(GrowaloneXNAEdition.Growalone growalone, GameTime gameTime) { }
+        public void OnUpdatePG(GrowaloneXNAEdition.Growalone growalone, GameTime gameTime) { }
+        public void OnDrawPG(GrowaloneXNAEdition.Growalone growalone, GameTime gameTime) { }
+
+        public void OnUpdate(GrowaloneXNAEdition.Growalone growalone, GameTime gameTime)
+        {
+            growalone.ConsoleWrite("Tests plugin updated");
         }
     }
 }

@@ -89,7 +89,7 @@ namespace Growalone.Tests
         public void ParseColourReadsLongAndShortForms()
         {
             Assert.Equal(new Color(255, 128, 0), UIElement.ParseColour("#ff8000"));
-            Assert.Equal(new Color(240, 128, 0), UIElement.ParseColour("F80"));
+            Assert.Equal(new Color(255, 136, 0), UIElement.ParseColour("F80"));
             Assert.Equal(Color.Black, UIElement.ParseColour("x123456"));
             Assert.Equal(Color.Black, UIElement.ParseColour("12345"));
         }

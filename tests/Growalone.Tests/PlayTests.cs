@@ -1,6 +1,7 @@
 using System.Linq;
 using GrowaloneXNAEdition;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using Xunit;
@@ -36,6 +37,28 @@ namespace Growalone.Tests
             game.selectedItem = 0;
             for (int i = 0; i < times; i++)
                 game.UseTile(new Point(x, y), true, i == 0, GameFixture.Frame(GrowaloneXNAEdition.Growalone.PunchInterval));
+        }
+
+        /// <summary>
+        /// The bounding box of the pixels of that exact colour in the world view, drawn by
+        /// Platformer.Draw into a target the size of the window.
+        /// </summary>
+        Rectangle DrawnBox(Color colour)
+        {
+            GraphicsDevice device = game.GraphicsDevice;
+            int width = device.PresentationParameters.BackBufferWidth, height = device.PresentationParameters.BackBufferHeight;
+            using RenderTarget2D target = new RenderTarget2D(device, width, height);
+            device.SetRenderTarget(target);
+            game.spriteBatch.Begin();
+            game.platformer.Draw(GameFixture.Frame(), game);
+            game.spriteBatch.End();
+            device.SetRenderTarget(null);
+            Color[] pixels = new Color[width * height];
+            target.GetData(pixels);
+            int[] found = Enumerable.Range(0, pixels.Length).Where(i => pixels[i] == colour).ToArray();
+            if (found.Length == 0)
+                return Rectangle.Empty;
+            return new Rectangle(found.Min(i => i % width), found.Min(i => i / width), found.Max(i => i % width) - found.Min(i => i % width) + 1, found.Max(i => i / width) - found.Min(i => i / width) + 1);
         }
 
         [Fact]
@@ -94,6 +117,67 @@ namespace Growalone.Tests
             fixture.Select(BlockIDs.CAVE_WALL, 1);
             Click(doorX + 2, groundY - 2);
             Assert.Equal(BlockIDs.CAVE_WALL, game.world.Map[doorX + 2, groundY - 2, 1].ID);
+
+            fixture.Select(38);
+            Click(doorX - 2, groundY - 1);
+            Assert.True(game.WorldLocked);
+            Assert.Equal(1, game.world.Locked[0, 0]);
+            game.platformer.fPlayerPosX = game.platformer.fCameraPosX = 1;
+            // The locked tiles on the map's edge are drawn without a throw.
+            DrawnBox(Color.Yellow);
+        }
+
+        [Fact]
+        public void ALedgeAndACountryFlagAreDrawnOnTheirOwnTiles()
+        {
+            int y = groundY - 3;
+            game.world.Map[doorX + 1, y, 0] = new Block(BlockIDs.GRANITE);
+            game.world.Map[doorX + 2, y, 0] = new Block(94);
+            game.world.Map[doorX + 3, y, 0] = new Block(130);
+            fixture.Step();
+            Rectangle granite = DrawnBox(new Color(0x08, 0xa5, 0x8b));
+            Assert.Equal(granite.Width, granite.Height);
+            Rectangle ledge = granite, flag = granite;
+            ledge.Offset(granite.Width, 0);
+            flag.Offset(granite.Width * 2, 0);
+            Assert.Equal(ledge, DrawnBox(new Color(0x6d, 0xf2, 0xa2)));
+            Assert.Equal(flag, DrawnBox(new Color(0x0a, 0xcc, 0x2f)));
+        }
+
+        [Fact]
+        public void LavaCostsOneHitATouchOfThePlayerAndNoneForACrateOnIt()
+        {
+            game.platformer.hits = game.platformer.MaxHits;
+            game.world.Map[doorX, groundY - 4, 0] = new Block(48);
+            game.platformer.fPlayerVelY = -12;
+            int hits = game.platformer.hits;
+            while (game.platformer.hits == hits)
+                fixture.Step();
+            Assert.Equal(hits - 1, game.platformer.hits);
+
+            game.platformer.hits = game.platformer.MaxHits;
+            game.world.Map[doorX + 6, groundY, 0] = new Block(48);
+            game.world.SpawnEnemy(new EnemyCrate(doorX + 6, groundY - 1, 0, 0, game.platformer.spriteTiles[78, 0]));
+            for (int i = 0; i < 10; i++)
+                fixture.Step();
+            Assert.Equal(game.platformer.MaxHits, game.platformer.hits);
+        }
+
+        [Fact]
+        public void ACrateStopsAJumpIntoItFromBelow()
+        {
+            int y = groundY - 3;
+            game.world.Map[doorX + 1, y + 1, 0] = new Block(BlockIDs.DIRT);
+            game.world.SpawnEnemy(new EnemyCrate(doorX + 0.5f, y, 0, 0, game.platformer.spriteTiles[78, 0]));
+            game.platformer.fPlayerPosX = doorX;
+            game.platformer.fPlayerVelY = -12;
+            float top = game.platformer.fPlayerPosY;
+            for (int i = 0; i < 30; i++)
+            {
+                fixture.Step();
+                top = System.Math.Min(top, game.platformer.fPlayerPosY);
+            }
+            Assert.InRange(top, y + 0.5f, y + 1.0f);
         }
 
         [Fact]
@@ -306,7 +390,12 @@ namespace Growalone.Tests
             game.world.Map[x, y, 0] = new Block(BlockIDs.GAMER_NPC);
             fixture.Select(BlockIDs.WRENCH);
             Click(x, y);
-            Assert.IsType<EnemyBuilder>(Assert.Single(game.world.enemies_));
+            EnemyBuilder builder = Assert.IsType<EnemyBuilder>(Assert.Single(game.world.enemies_));
+            int greetings = game.consoleLines.Count(line => line.Text.EndsWith("Hi there!"));
+            builder.ChatTimer = 60;
+            fixture.Step();
+            fixture.Step();
+            Assert.Equal(greetings + 1, game.consoleLines.Count(line => line.Text.EndsWith("Hi there!")));
             Click(doorX, y);
             Assert.True(game.msgBoxShown);
             game.AnswerMsgBox(false);
