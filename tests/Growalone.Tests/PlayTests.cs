@@ -58,7 +58,8 @@ namespace Growalone.Tests
             int[] found = Enumerable.Range(0, pixels.Length).Where(i => pixels[i] == colour).ToArray();
             if (found.Length == 0)
                 return Rectangle.Empty;
-            return new Rectangle(found.Min(i => i % width), found.Min(i => i / width), found.Max(i => i % width) - found.Min(i => i % width) + 1, found.Max(i => i / width) - found.Min(i => i / width) + 1);
+            int left = found.Min(i => i % width), top = found.Min(i => i / width);
+            return new Rectangle(left, top, found.Max(i => i % width) - left + 1, found.Max(i => i / width) - top + 1);
         }
 
         [Fact]
