@@ -31,11 +31,11 @@ namespace GrowaloneXNAEdition
 				Char c = text[i];
 				if (c != '\n') {
 
-					ofx += (int)LetterWidth * (int)scale;
+					ofx += LetterWidth * (int)scale;
 					width = Math.Max(width, ofx);
 				} else {
 					ofx = 0;
-					ofy += (int)LetterWidth * (int)scale;
+					ofy += LetterWidth * (int)scale;
 				}
 			}
 			return new Vector2(width, ofy);
@@ -54,11 +54,11 @@ namespace GrowaloneXNAEdition
 					// y is the whole rows of code*8 times 8. With a 128-wide sheet, 'A' (65) gives
 					// 520, so x=8 and y=32. Convert.ToByte throws for codes above 255.
 					spriteBatch.Draw (spritesheet, new Rectangle ((int)position.X + ofx, (int)position.Y + ofy, LetterWidth * (int)scale, LetterWidth * (int)scale), 
-						new Rectangle?(new Rectangle (Convert.ToByte (c) * LetterWidth % spritesheet.Width, Convert.ToByte (c) * LetterWidth / spritesheet.Width * LetterWidth, (int)LetterWidth, (int)LetterWidth)), Color.White);
-					ofx += (int)LetterWidth * (int)scale;
+						new Rectangle?(new Rectangle (Convert.ToByte (c) * LetterWidth % spritesheet.Width, Convert.ToByte (c) * LetterWidth / spritesheet.Width * LetterWidth, LetterWidth, LetterWidth)), Color.White);
+					ofx += LetterWidth * (int)scale;
 				} else {
 					ofx = 0;
-					ofy += (int)LetterWidth * (int)scale;
+					ofy += LetterWidth * (int)scale;
 				}
 			}
 		}

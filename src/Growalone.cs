@@ -849,7 +849,7 @@ namespace GrowaloneXNAEdition
                 return;
             MessageActionArgument[] args = { new MessageActionArgument(x), new MessageActionArgument(y), new MessageActionArgument(layer), new MessageActionArgument(id), new MessageActionArgument("") };
             // The door and level starter actions swallow a bad text and place nothing.
-            Action placedIfThere = () => { if (world.Map[x, y, layer].ID == id) Placed(id); };
+            Action placedIfThere = () => { if (world.Map[x, y, layer].ID == id) Placed(); };
             if (ItemData.GetProperty(id, "Sign"))
                 ShowInputBox(new PlaceSignAction(world, args), "What should the sign say?", placedIfThere);
             else if (ItemData.GetProperty(id, "TpDoor"))
@@ -870,11 +870,11 @@ namespace GrowaloneXNAEdition
                     Lock(0, 0, world.Width - 1, world.Height - 1);
                     WorldLocked = true;
                 }
-                Placed(id);
+                Placed();
             }
         }
 
-        void Placed(int id)
+        void Placed()
         {
             DrainItem(selectedItem, 1);
             playerData.statistics.BlocksPlaced++;

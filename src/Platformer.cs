@@ -313,7 +313,7 @@ namespace GrowaloneXNAEdition
             int textureSizeX = 32, textureSizeY = 32;
 
             int nVisibleTilesX = ScreenWidth() / textureSizeX, nVisibleTilesY = ScreenHeight() / textureSizeY;
-            float fOffsetX = fCameraPosX - (float)nVisibleTilesX / 2.0f, fOffsetY = fCameraPosY - (float)nVisibleTilesY / 2.0f;
+            float fOffsetX = fCameraPosX - nVisibleTilesX / 2.0f, fOffsetY = fCameraPosY - nVisibleTilesY / 2.0f;
 
             if (fOffsetX < 0) fOffsetX = 0;
             if (fOffsetY < 0) fOffsetY = 0;
@@ -361,7 +361,7 @@ namespace GrowaloneXNAEdition
             int textureSizeX = 32, textureSizeY = 32;
 
             int nVisibleTilesX = ScreenWidth() / textureSizeX, nVisibleTilesY = ScreenHeight() / textureSizeY;
-            float fOffsetX = fCameraPosX - (float)nVisibleTilesX / 2.0f, fOffsetY = fCameraPosY - (float)nVisibleTilesY / 2.0f;
+            float fOffsetX = fCameraPosX - nVisibleTilesX / 2.0f, fOffsetY = fCameraPosY - nVisibleTilesY / 2.0f;
 
             bool wr = false, wt = false;
 
@@ -449,7 +449,7 @@ namespace GrowaloneXNAEdition
             Int16 nTileY = (Int16)Math.Floor(y);
 
             if (nTileX >= 0 && nTileX < world.Width && y >= 0 && y < world.Height)
-                return world.Map[nTileX, (int)nTileY, 0];
+                return world.Map[nTileX, nTileY, 0];
             else
                 return new Block(Int32.MaxValue);
         }
@@ -468,7 +468,7 @@ namespace GrowaloneXNAEdition
             Int16 nTileY = (Int16)Math.Floor(y);
 
             if (nTileX >= 0 && nTileX < world.Width && y >= 0 && y < world.Height)
-                return world.Map[nTileX, (int)nTileY, 0].ID;
+                return world.Map[nTileX, nTileY, 0].ID;
             else
                 return Int32.MaxValue;
         }
@@ -517,11 +517,11 @@ namespace GrowaloneXNAEdition
 
             if (nTileX >= 0 && nTileX < world.Width && y >= 0 && y < world.Height)
             {
-                if (world.Map[nTileX, (int)nTileY, 1] == null)
+                if (world.Map[nTileX, nTileY, 1] == null)
                 {
-                    world.Map[nTileX, (int)nTileY, 1] = new Block();
+                    world.Map[nTileX, nTileY, 1] = new Block();
                 }
-                return world.Map[nTileX, (int)nTileY, 1];
+                return world.Map[nTileX, nTileY, 1];
             }
             else
                 return new Block(Int32.MaxValue);
@@ -550,10 +550,10 @@ namespace GrowaloneXNAEdition
 
             if (nTileX >= 0 && nTileX < world.Width && y >= 0 && y < world.Height)
             {
-                if (world.Map[nTileX, (int)nTileY, 1] == null) {
-                    world.Map[nTileX, (int)nTileY, 1] = new Block();
+                if (world.Map[nTileX, nTileY, 1] == null) {
+                    world.Map[nTileX, nTileY, 1] = new Block();
                 }
-                return world.Map[nTileX, (int)nTileY, 1].ID;
+                return world.Map[nTileX, nTileY, 1].ID;
             }
             else
                 return 198;
@@ -2418,7 +2418,7 @@ namespace GrowaloneXNAEdition
             {
                 int nTileWidth = 32;
                 int nVisibleTilesX = spriteBatch.GraphicsDevice.Viewport.Width / nTileWidth;
-                float fOffsetX = fCameraPosX - (float)nVisibleTilesX / 2.0f + 0.5f;
+                float fOffsetX = fCameraPosX - nVisibleTilesX / 2.0f + 0.5f;
                 if (!Keyboard.GetState().IsKeyDown(Keys.O))
                 {
                     if (fOffsetX < 0) fOffsetX = 0;
@@ -2434,7 +2434,7 @@ namespace GrowaloneXNAEdition
             {
                 int nTileHeight = 32;
                 int nVisibleTilesY = spriteBatch.GraphicsDevice.Viewport.Height / nTileHeight;
-                float fOffsetY = fCameraPosY - (float)nVisibleTilesY / 2.0f + 0.5f;
+                float fOffsetY = fCameraPosY - nVisibleTilesY / 2.0f + 0.5f;
                 if (!Keyboard.GetState().IsKeyDown(Keys.O))
                 {
                     if (fOffsetY < 0) fOffsetY = 0;
@@ -2756,7 +2756,7 @@ namespace GrowaloneXNAEdition
                                 }
                             }
                             Texture2D ts = null;
-                            if (spriteMan.TryGetValue((int)growalone.playerData.Set_ID, out ts)) {
+                            if (spriteMan.TryGetValue(growalone.playerData.Set_ID, out ts)) {
                                 playerSprite.texture = ts;
                                 playerSprite.Draw(spriteBatch, (float)gameTime.ElapsedGameTime.TotalSeconds,
                                     (int)((fPlayerPosX - fOffsetX) * nTileWidth) - 6,
@@ -3538,7 +3538,7 @@ namespace GrowaloneXNAEdition
                 }
 
                 Texture2D tmp = null;
-                if (spriteMan.TryGetValue((int)growalone.playerData.Set_ID, out tmp))
+                if (spriteMan.TryGetValue(growalone.playerData.Set_ID, out tmp))
                 {
                     playerSprite.texture = tmp;
                     playerSprite.Draw(spriteBatch, (float)gameTime.ElapsedGameTime.TotalSeconds,
