@@ -301,14 +301,14 @@ namespace GrowaloneXNAEdition
         /// This takes a pixel position and returns a pixel position relative to the clamped camera,
         /// multiplied by 32; it does not pick a tile.
         /// </summary>
-        public Point MouseToWorld(Point mousePosition2)
+        public Point MouseToWorld(Point screenPosition)
         {
             Console.WriteLine(string.Format("{0} {1} {2}",
-                mousePosition2.X / scale, 
-                mousePosition2.Y / scale
+                screenPosition.X / scale, 
+                screenPosition.Y / scale
                 , scale));
-            Point mousePosition = new Point((int)(mousePosition2.X / scale),
-                (int)(mousePosition2.Y / scale));
+            Point mousePosition = new Point((int)(screenPosition.X / scale),
+                (int)(screenPosition.Y / scale));
             Point returnedPosition = new Point(-4, -4);
             int textureSizeX = 32, textureSizeY = 32;
 
@@ -363,12 +363,12 @@ namespace GrowaloneXNAEdition
             int nVisibleTilesX = ScreenWidth() / textureSizeX, nVisibleTilesY = ScreenHeight() / textureSizeY;
             float fOffsetX = fCameraPosX - nVisibleTilesX / 2.0f, fOffsetY = fCameraPosY - nVisibleTilesY / 2.0f;
 
-            bool wr = false, wt = false;
+            bool clampedX = false, clampedY = false;
 
-            if (fOffsetX < 0) { fOffsetX = 0; wr = true; }
-            if (fOffsetY < 0) { fOffsetY = 0; wt = true; }
-            if (fOffsetX > world.Width - nVisibleTilesX + 0) { fOffsetX = world.Width - nVisibleTilesX; wr = true; }
-            if (fOffsetY > world.Height - nVisibleTilesY + 0) { fOffsetY = world.Height - nVisibleTilesY; wt = true; }
+            if (fOffsetX < 0) { fOffsetX = 0; clampedX = true; }
+            if (fOffsetY < 0) { fOffsetY = 0; clampedY = true; }
+            if (fOffsetX > world.Width - nVisibleTilesX + 0) { fOffsetX = world.Width - nVisibleTilesX; clampedX = true; }
+            if (fOffsetY > world.Height - nVisibleTilesY + 0) { fOffsetY = world.Height - nVisibleTilesY; clampedY = true; }
 
             float xoffset = (fOffsetX - (int)fOffsetX) * textureSizeX;
             float yoffset = (fOffsetY - (int)fOffsetY) * textureSizeY;
@@ -378,11 +378,11 @@ namespace GrowaloneXNAEdition
                 {
                     // When the view is not clamped at an edge, the tile grid is shifted back half
                     // a tile to match the +0.5 in the draw offset.
-                    int rightwtf = !wr ? 1 : 0;
-                    int downwtf = !wt ? 1 : 0;
+                    int shiftX = !clampedX ? 1 : 0;
+                    int shiftY = !clampedY ? 1 : 0;
 
                     // nHeight is always 465, so the added vertical term is zero.
-                    Rectangle rect = new Rectangle((int)(x * textureSizeX - xoffset - textureSizeX * rightwtf / 2), (int)(y * textureSizeY - yoffset - textureSizeY * downwtf / 2) + (nHeight - 465) / 2, textureSizeX, textureSizeY);
+                    Rectangle rect = new Rectangle((int)(x * textureSizeX - xoffset - textureSizeX * shiftX / 2), (int)(y * textureSizeY - yoffset - textureSizeY * shiftY / 2) + (nHeight - 465) / 2, textureSizeX, textureSizeY);
                     if (rect.Contains(mousePosition))
                     {
                         returnedPosition = new Point((int)(Math.Floor(x + fOffsetX)), (int)(Math.Floor(y + fOffsetY)));
@@ -2671,23 +2671,23 @@ namespace GrowaloneXNAEdition
             // transform; the final End leaves no batch open.
             spriteBatch.End();
 
-            bool lsd = true;
+            bool firstPass = true;
 
             // With Experimental3D the scene is drawn many times, scaling from 0.98 up to 1 with
             // steps of 0.003125 / scale / 2, to fake depth; otherwise this runs once at 1.
-            for (float cts4 = growalone.playerData.Experimental3D ? 0.98f : 1f; cts4 <= 1f; cts4 += 0.003125f / scale / 2)
+            for (float layerScale = growalone.playerData.Experimental3D ? 0.98f : 1f; layerScale <= 1f; layerScale += 0.003125f / scale / 2)
             {
                 // The zoom is centred: half of the pixels lost by the smaller scale are added back
                 // on each side.
-                int diffX = (int)(((1f - cts4) * spriteBatch.GraphicsDevice.Viewport.Width)) / 2;
-                int diffY = (int)(((1f - cts4) * spriteBatch.GraphicsDevice.Viewport.Height)) / 2;
+                int diffX = (int)(((1f - layerScale) * spriteBatch.GraphicsDevice.Viewport.Width)) / 2;
+                int diffY = (int)(((1f - layerScale) * spriteBatch.GraphicsDevice.Viewport.Height)) / 2;
                 spriteBatch.Begin(SpriteSortMode.Immediate, null, 
                     SamplerState.PointClamp, null, null, null,
-                    Matrix.CreateScale(scale * cts4)
+                    Matrix.CreateScale(scale * layerScale)
                     * Matrix.CreateTranslation(diffX, diffY, 0));
 
                 // Background tiles are drawn only in the first pass.
-                if (lsd)
+                if (firstPass)
                 {
                     // Tiles are drawn from 3 tiles before to 2 tiles after the view so objects
                     // larger than a tile, and ones only partly on screen, still appear at the
@@ -2806,7 +2806,7 @@ namespace GrowaloneXNAEdition
                         // so they fall left and below each tile.
                         spriteBatch.Begin(SpriteSortMode.Immediate, null,
                             SamplerState.PointClamp, null, null, null,
-                            Matrix.CreateScale(scale * cts4)
+                            Matrix.CreateScale(scale * layerScale)
                             * Matrix.CreateTranslation(new Vector3(-6 * scale, 6 * scale, 0))
                             * Matrix.CreateTranslation(diffX, diffY, 0));
                         for (int x = (int)nVisibleTilesX + 2; x > -4; x--)
@@ -3061,7 +3061,7 @@ namespace GrowaloneXNAEdition
 
                         spriteBatch.Begin(SpriteSortMode.Immediate, null,
                             SamplerState.PointClamp, null, null, null,
-                            Matrix.CreateScale(scale * cts4)
+                            Matrix.CreateScale(scale * layerScale)
                             * Matrix.CreateTranslation(diffX, diffY, 0));
                     }
                 }
@@ -3165,7 +3165,7 @@ namespace GrowaloneXNAEdition
                                 // In 3D mode flat sprites such as flow, cannons, doors and poles
                                 // are drawn on only one middle layer (scale between 0.985 and
                                 // 0.995), not on every layer.
-                                if ((0.985f < cts4 && 0.995f > cts4) || !growalone.playerData.Experimental3D)
+                                if ((0.985f < layerScale && 0.995f > layerScale) || !growalone.playerData.Experimental3D)
                                 {
                                     // Flow tiles pick a frame by the absolute values of IntData[0]
                                     // and IntData[1]; a negative IntData[0] flips the frame.
@@ -3194,7 +3194,7 @@ namespace GrowaloneXNAEdition
                             }
                             else if (ItemData.GetProperty(st, "Cannon"))
                             {
-                                if ((0.985f < cts4 && 0.995f > cts4) || !growalone.playerData.Experimental3D)
+                                if ((0.985f < layerScale && 0.995f > layerScale) || !growalone.playerData.Experimental3D)
                                 {
                                     spriteBatch.Draw(spriteTiles[st, 1], new Vector2((int)(x * nTileWidth - xoffset) + 16, (int)(y * nTileHeight - yoffset) + 16), null, Color.White, 0, new Vector2(16, 16), 1.0f, SpriteEffects.None, 0);
                                     spriteBatch.Draw(spriteTiles[st, 2], new Vector2((int)(x * nTileWidth - xoffset) + 16, (int)(y * nTileHeight - yoffset) + 30), null, Color.White, MathHelper.ToRadians(t.IntData[0]), new Vector2(16, 30), 1.0f, SpriteEffects.None, 0);
@@ -3202,7 +3202,7 @@ namespace GrowaloneXNAEdition
                             }
                             else if (ItemData.GetProperty(st, "Checkpoint"))
                             {
-                                if ((0.985f < cts4 && 0.995f > cts4) || !growalone.playerData.Experimental3D)
+                                if ((0.985f < layerScale && 0.995f > layerScale) || !growalone.playerData.Experimental3D)
                                 {
                                     if (growalone.SpawnPointX == sTileX && growalone.SpawnPointY == sTileY)
                                     {
@@ -3220,7 +3220,7 @@ namespace GrowaloneXNAEdition
                             }
                             else if (ItemData.GetProperty(st, "CountryFlag"))
                             {
-                                if ((0.985f < cts4 && 0.995f > cts4) || !growalone.playerData.Experimental3D)
+                                if ((0.985f < layerScale && 0.995f > layerScale) || !growalone.playerData.Experimental3D)
                                 {
                                     spriteBatch.Draw(spriteTiles[st, 0], new Vector2((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset)), null, Color.White, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
                                     Texture2D tmp = spriteTiles[st, 0];
@@ -3331,7 +3331,7 @@ namespace GrowaloneXNAEdition
                             }
                             else if (ItemData.GetProperty(st, "Door"))
                             {
-                                if ((0.985f < cts4 && 0.995f > cts4) || !growalone.playerData.Experimental3D)
+                                if ((0.985f < layerScale && 0.995f > layerScale) || !growalone.playerData.Experimental3D)
                                 {
                                     if (growalone.DoorOpenX != sTileX || growalone.DoorOpenY != sTileY)
                                     {
@@ -3345,7 +3345,7 @@ namespace GrowaloneXNAEdition
                             }
                             else if (ItemData.GetProperty(st, "Pole"))
                             {
-                                if ((0.985f < cts4 && 0.995f > cts4) || !growalone.playerData.Experimental3D)
+                                if ((0.985f < layerScale && 0.995f > layerScale) || !growalone.playerData.Experimental3D)
                                 {
                                     if (stAbove == st)
                                     {
@@ -3358,7 +3358,7 @@ namespace GrowaloneXNAEdition
                                 }
                             }
                             else if (ItemData.GetProperty(st, "ItemTree")) {
-                                if ((0.985f < cts4 && 0.995f > cts4) || !growalone.playerData.Experimental3D) {
+                                if ((0.985f < layerScale && 0.995f > layerScale) || !growalone.playerData.Experimental3D) {
                                     var colours = growalone.GetSeedColours(t.IntData[0]);
                                     spriteBatch.Draw(spriteTiles[st, 0], new Vector2((int)(x * nTileWidth - xoffset) + 16, (int)(y * nTileHeight - yoffset) + 32), null, colours[0], 0, new Vector2(16, 32), (t.IntData[2] / 17f) / 60f + 0.0009803922f, SpriteEffects.None, 0);
                                     spriteBatch.Draw(spriteTiles[st, 1], new Vector2((int)(x * nTileWidth - xoffset) + 16, (int)(y * nTileHeight - yoffset) + 32), null, colours[1], 0, new Vector2(16, 32), (t.IntData[2] / 17f) / 60f + 0.0009803922f, SpriteEffects.None, 0);
@@ -3383,7 +3383,7 @@ namespace GrowaloneXNAEdition
                             }
                             else if (ItemData.GetProperty(st, "Prop"))
                             {
-                                if ((0.985f < cts4 && 0.995f > cts4) || !growalone.playerData.Experimental3D)
+                                if ((0.985f < layerScale && 0.995f > layerScale) || !growalone.playerData.Experimental3D)
                                 {
                                     spriteBatch.Draw(spriteTiles[st, 0], new Vector2((int)(x * nTileWidth - xoffset) + 16, (int)(y * nTileHeight - yoffset) + 16), null, Color.White, 0, new Vector2(16, 16 - tileYModi), scale, SpriteEffects.None, 0);
                                 }
@@ -3401,28 +3401,28 @@ namespace GrowaloneXNAEdition
                             spriteBatch.DrawString(growalone.defaultFont, sTileX.ToString() + "," + sTileY.ToString(), new Vector2((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset)), Color.Yellow, 0, Vector2.Zero, growalone.fontSize * 0.85f, SpriteEffects.None, 1);
                         }
 
-                        Point smueeff = new Point(x + (int)Math.Floor(fOffsetX), y + (int)Math.Floor(fOffsetY));
+                        Point mapTile = new Point(x + (int)Math.Floor(fOffsetX), y + (int)Math.Floor(fOffsetY));
 
-                        if (smueeff.X >= 0 && smueeff.X < world.Width && smueeff.Y >= 0 && smueeff.Y < world.Height)
+                        if (mapTile.X >= 0 && mapTile.X < world.Width && mapTile.Y >= 0 && mapTile.Y < world.Height)
                         {
-                            if (world.Locked[smueeff.X, smueeff.Y] == 1)
+                            if (world.Locked[mapTile.X, mapTile.Y] == 1)
                             {
                                 if (!growalone.WorldLocked)
                                 {
-                                    spriteBatch.Draw(BlockConnection.ConnectLocked(growalone.world.Locked, 1, growalone, smueeff.X, smueeff.Y),
+                                    spriteBatch.Draw(BlockConnection.ConnectLocked(growalone.world.Locked, 1, growalone, mapTile.X, mapTile.Y),
                                     new Rectangle((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset), nTileWidth, nTileHeight), Color.Red);
                                 }
                                 else
                                 {
-                                    spriteBatch.Draw(BlockConnection.ConnectLocked(growalone.world.Locked, 1, growalone, smueeff.X, smueeff.Y),
+                                    spriteBatch.Draw(BlockConnection.ConnectLocked(growalone.world.Locked, 1, growalone, mapTile.X, mapTile.Y),
                                     new Rectangle((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset), nTileWidth, nTileHeight), Color.Yellow);
                                 }
                             }
-                            if (world.Cracks[smueeff.X, smueeff.Y] != 0)
+                            if (world.Cracks[mapTile.X, mapTile.Y] != 0)
                             {
                                 // The crack stage is damage divided by a third of MaxDurability,
                                 // which gives 0, 1 or 2 below the maximum.
-                                spriteBatch.Draw(growalone.crackTextures[world.Cracks[smueeff.X, smueeff.Y] / (growalone.MaxDurability / 3)], new Rectangle(
+                                spriteBatch.Draw(growalone.crackTextures[world.Cracks[mapTile.X, mapTile.Y] / (growalone.MaxDurability / 3)], new Rectangle(
                                         (int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset), nTileWidth, nTileHeight),
                                     Color.White);
                             }
@@ -3431,7 +3431,7 @@ namespace GrowaloneXNAEdition
                 }
 
                 spriteBatch.End();
-                lsd = false; // draw background tiles only once
+                firstPass = false; // draw background tiles only once
             }
 
             #region SPRITE BATCH POSITON STUFF
@@ -3454,39 +3454,39 @@ namespace GrowaloneXNAEdition
                     {
                         if (ItemData.GetProperty(st, "HoloSign"))
                         {
-                            Vector2 strin = growalone.defaultFont.MeasureString(t.StringData[0]) / 4;
+                            Vector2 textSize = growalone.defaultFont.MeasureString(t.StringData[0]) / 4;
                             int sTileX = (int)Math.Floor(x + fOffsetX);
                             int sTileY = (int)Math.Floor(y + fOffsetY);
                             // Sign text is centred 40 px above the sign tile; the measured size is
                             // divided by 4 to match the font scale.
-                            Vector2 possi = new Vector2((int)(((sTileX - fOffsetX) * 32)) + 16,
+                            Vector2 textCentre = new Vector2((int)(((sTileX - fOffsetX) * 32)) + 16,
                                 (int)(((sTileY - fOffsetY) * 32)) - 40);
-                            Vector2 pooooof = new Vector2((int)(possi.X - (strin.X) / 2), (int)(possi.Y - (strin.Y) / 2));
+                            Vector2 textPosition = new Vector2((int)(textCentre.X - (textSize.X) / 2), (int)(textCentre.Y - (textSize.Y) / 2));
                             spriteBatch.DrawString(growalone.defaultFont, t.StringData[0],
-                                pooooof, Color.White, 0, Vector2.Zero, growalone.fontSize, SpriteEffects.None, 0);
+                                textPosition, Color.White, 0, Vector2.Zero, growalone.fontSize, SpriteEffects.None, 0);
                         }
                     }
-                    Point smueeff = new Point(x + (int)Math.Floor(fOffsetX), y + (int)Math.Floor(fOffsetY));
+                    Point mapTile = new Point(x + (int)Math.Floor(fOffsetX), y + (int)Math.Floor(fOffsetY));
 
-                    if (smueeff.X >= 0 && smueeff.X < world.Width && smueeff.Y >= 0 && smueeff.Y < world.Height)
+                    if (mapTile.X >= 0 && mapTile.X < world.Width && mapTile.Y >= 0 && mapTile.Y < world.Height)
                     {
-                        if (world.Locked[smueeff.X, smueeff.Y] == 1)
+                        if (world.Locked[mapTile.X, mapTile.Y] == 1)
                         {
                             if (!growalone.WorldLocked)
                             {
-                            spriteBatch.Draw(BlockConnection.ConnectLocked(growalone.world.Locked, 1, growalone, smueeff.X, smueeff.Y),
+                            spriteBatch.Draw(BlockConnection.ConnectLocked(growalone.world.Locked, 1, growalone, mapTile.X, mapTile.Y),
                                 new Rectangle((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset), nTileWidth, nTileHeight), Color.Red);
 
                             }
                             else
                             {
-                            spriteBatch.Draw(BlockConnection.ConnectLocked(growalone.world.Locked, 1, growalone, smueeff.X, smueeff.Y),
+                            spriteBatch.Draw(BlockConnection.ConnectLocked(growalone.world.Locked, 1, growalone, mapTile.X, mapTile.Y),
                                 new Rectangle((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset), nTileWidth, nTileHeight), Color.Yellow);
                             }
                         }
-                        if (world.Cracks[smueeff.X, smueeff.Y] != 0)
+                        if (world.Cracks[mapTile.X, mapTile.Y] != 0)
                         {
-                            spriteBatch.Draw(growalone.crackTextures[growalone.world.Cracks[smueeff.X, smueeff.Y] / (growalone.MaxDurability / 3)], new Rectangle(
+                            spriteBatch.Draw(growalone.crackTextures[growalone.world.Cracks[mapTile.X, mapTile.Y] / (growalone.MaxDurability / 3)], new Rectangle(
                                     (int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset), nTileWidth, nTileHeight),
                                 Color.White);
 
