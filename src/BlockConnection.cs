@@ -26,10 +26,10 @@ namespace GrowaloneXNAEdition
                 default: return 15;
             }
         }
-        public class Map__
+        public class BoundedMap
         {
             private Block[,,] map;
-            public Map__(Block[,,] _map)
+            public BoundedMap(Block[,,] _map)
             {
                 map = _map;
             }
@@ -51,7 +51,7 @@ namespace GrowaloneXNAEdition
         }
         public static int ConnectTile(Block[,,] Map, int BlockX, int BlockY, int ID, Growalone ga, int layer = 0)
         {
-            Map__ map = new Map__(Map);
+            BoundedMap map = new BoundedMap(Map);
 
             int curLayer = layer;
 

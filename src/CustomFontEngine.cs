@@ -20,9 +20,9 @@ namespace GrowaloneXNAEdition
             }
         }
 
-        public void DrawString(SpriteFont spriteFont, string stri, Vector2 vector2, Color color)
+        public void DrawString(SpriteFont spriteFont, string stri, Vector2 position, Color color)
         {
-            DrawString(spriteFont, stri, vector2, color, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
+            DrawString(spriteFont, stri, position, color, 0, Vector2.Zero, 1, SpriteEffects.None, 0);
         }
 
         public Vector2 MeasureString(SpriteFont spriteFont, string str)
@@ -60,76 +60,76 @@ namespace GrowaloneXNAEdition
             return size;
         }
 
-        public void DrawString(SpriteFont spriteFont, string stri, Vector2 vector2, Color color, float rotation, Vector2 origin, float scale, SpriteEffects spriteEffects, float layerDepth)
+        public void DrawString(SpriteFont spriteFont, string stri, Vector2 position, Color color, float rotation, Vector2 origin, float scale, SpriteEffects spriteEffects, float layerDepth)
         {
             Vector2 vector =
-              vector2;
-            bool flag = false;
-            Color color2 = color;
+              position;
+            bool tagCharacter = false;
+            Color currentColor = color;
             foreach (char c in stri)
             {
-                if (flag)
+                if (tagCharacter)
                 {
                     switch (c)
                     {
                         case '0':
-                            color2 = Color.DimGray;
+                            currentColor = Color.DimGray;
                             break;
                         case '1':
-                            color2 = Color.AliceBlue;
+                            currentColor = Color.AliceBlue;
                             break;
                         case '2':
-                            color2 = Color.Lime;
+                            currentColor = Color.Lime;
                             break;
                         case '3':
-                            color2 = Color.Purple;
+                            currentColor = Color.Purple;
                             break;
                         case '4':
-                            color2 = Color.Red;
+                            currentColor = Color.Red;
                             break;
                         case '5':
-                            color2 = Color.Magenta;
+                            currentColor = Color.Magenta;
                             break;
                         case '6':
-                            color2 = Color.Goldenrod;
+                            currentColor = Color.Goldenrod;
                             break;
                         case '7':
-                            color2 = Color.CornflowerBlue;
+                            currentColor = Color.CornflowerBlue;
                             break;
                         case '8':
-                            color2 = Color.Honeydew;
+                            currentColor = Color.Honeydew;
                             break;
                         case '9':
-                            color2 = Color.Firebrick;
+                            currentColor = Color.Firebrick;
                             break;
                         case 'W':
                         case 'w':
-                            color2 = Color.White;
+                            currentColor = Color.White;
                             break;
                         case 'B':
                         case 'b':
-                            color2 = Color.Black;
+                            currentColor = Color.Black;
                             break;
                         case 'P':
                         case 'p':
-                            color2 = Color.Pink;
+                            currentColor = Color.Pink;
                             break;
                     }
-                    flag = false;
+                    tagCharacter = false;
                 }
                 else
                 {
                     switch (c)
                     {
                         case '\n':
-                            vector.X = vector2.X;
+                            vector.X = position.X;
                             vector.Y += spriteFont.MeasureString("A").Y * scale;
                             break;
                         case '`':
-                            flag = true;
+                            tagCharacter = true;
                             break;
                         default:
-                            growalone.spriteBatch.DrawString(spriteFont, c.ToString(), vector, color2, rotation, origin, scale, spriteEffects, layerDepth);
+                            growalone.spriteBatch.DrawString(spriteFont, c.ToString(), vector, currentColor, rotation, origin, scale, spriteEffects, layerDepth);
                             vector.X += spriteFont.MeasureString(c.ToString()).X * scale;
                             break;
                     }

@@ -45,9 +45,9 @@ namespace GrowaloneXNAEdition
             return arr;
         }
 
-        public static void SerializeData(object array, Stream stream2)
+        public static void SerializeData(object array, Stream stream)
         {
-            using (Stream stream = stream2)
+            using (stream)
             {
                 BinaryFormatter formatter = new BinaryFormatter() { Binder = new CurrentAssemblyDeserializationBinder() };
 
@@ -55,10 +55,10 @@ namespace GrowaloneXNAEdition
             }
         }
 
-        public static object DeserializeData(Stream stream2)
+        public static object DeserializeData(Stream stream)
         {
             Object arr;
-            using (Stream stream = stream2)
+            using (stream)
             {
                 BinaryFormatter formatter = new BinaryFormatter() { Binder = new CurrentAssemblyDeserializationBinder() };
 

@@ -27,11 +27,11 @@ namespace GrowaloneXNAEdition
                 string keyToCheck = splitStr[1];
                 string keyWhenFound = splitStr[2];
 
-                DoorData dd = new DoorData(keyToCheck, keyToUse, keyWhenFound);
+                DoorData doorData = new DoorData(keyToCheck, keyToUse, keyWhenFound);
 
                 // DoorData takes keyToCheck before keyToUse, which is the reverse of the input
                 // order.
-                world.Map[args[0].IntParam, args[1].IntParam, args[2].IntParam] = new Block(args[3].IntParam, dd);
+                world.Map[args[0].IntParam, args[1].IntParam, args[2].IntParam] = new Block(args[3].IntParam, doorData);
             }
             catch
             {

@@ -22,11 +22,11 @@ namespace GrowaloneXNAEdition
         public PlayerAnimation mode;
         public bool facesRight;
         public SpriteEffects sprEff;
-        private bool bdead2;
+        private bool dead;
         /// <summary>
         /// Setting this restarts the death animation at its first frame.
         /// </summary>
-        public bool bDead { get { return bdead2; } set { bdead2 = value; deadAnim = 0; } }
+        public bool bDead { get { return dead; } set { dead = value; deadAnim = 0; } }
         public Texture2D ironFistOverlay;
         public PlayerSprite(Texture2D sprite, Texture2D iFO) : base(sprite) { ironFistOverlay = iFO; }
         public override void Update(Growalone growalone, float fElapsedTime)

@@ -4,13 +4,13 @@ namespace GrowaloneXNAEdition
     {
         public Growalone g;
 
-        public TrashItemAction(Growalone inventory1, int ItemIndex) : base(new MessageActionArgument[] { })
+        public TrashItemAction(Growalone growalone, int ItemIndex) : base(new MessageActionArgument[] { })
         {
             args = new MessageActionArgument[1] {
                 new MessageActionArgument(ItemIndex)
             };
 
-            g = inventory1;
+            g = growalone;
         }
 
         public override void Execute()
