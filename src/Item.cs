@@ -33,12 +33,12 @@ namespace GrowaloneXNAEdition
         public string description;
         public string name;
         public string[] texturenames;
-        public AnItemData(string propertiesSplitByComma, string desc, string identify, string tn)
+        public AnItemData(string propertiesSplitByComma, string desc, string itemName, string tn)
         {
             // An empty property string still yields a list holding one empty string.
             properties = propertiesSplitByComma.Split(',').ToList<string>();
             description = desc;
-            name = identify;
+            name = itemName;
             // Texture names are never an empty array; a missing field gives one empty name.
             if (tn.Length == 0)
             {

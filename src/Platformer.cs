@@ -351,10 +351,10 @@ namespace GrowaloneXNAEdition
         {
             int nHeight = 465;
 
-            Matrix invTranform = Matrix.Invert(Matrix.CreateScale(scale));
+            Matrix invTransform = Matrix.Invert(Matrix.CreateScale(scale));
             Vector2 touchPos = touchPosition;
 
-            Vector2 gamePos = Vector2.Transform(touchPos, invTranform);
+            Vector2 gamePos = Vector2.Transform(touchPos, invTransform);
 
             Point mousePosition = new Point((int)Math.Floor(gamePos.X), (int)Math.Floor(gamePos.Y));
             Point returnedPosition = new Point(-4, -4);
@@ -426,9 +426,9 @@ namespace GrowaloneXNAEdition
             EndPlayMode();
         }
 
-        public void LoadContent(SpriteBatch spriteBatc, ContentManager Content, GraphicsDevice gDev, Texture2D[,] tiles)
+        public void LoadContent(SpriteBatch batch, ContentManager Content, GraphicsDevice gDev, Texture2D[,] tiles)
         {
-            spriteBatch = spriteBatc;
+            spriteBatch = batch;
             grDev = gDev;
             foreach (var pr in SuitData.suitDatas) {
                 spriteMan[pr.Key] = Program.LoadTexture2D(Content, pr.Value.TextureName);
@@ -3630,11 +3630,11 @@ namespace GrowaloneXNAEdition
                 }
             }
 
-            WorldItem[] tm = world.worldItems;
+            WorldItem[] worldItems = world.worldItems;
 
-            for (int i = 0; i < tm.Length; i++)
+            for (int i = 0; i < worldItems.Length; i++)
             {
-                WorldItem item = tm[i];
+                WorldItem item = worldItems[i];
                 // Items at the (-100, -100) marker are skipped; the test compares against a new
                 // instance, so it depends on WorldItem defining equality.
                 if (item != null && item != new WorldItem(0, 0, -100, -100) && item != null)

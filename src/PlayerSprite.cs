@@ -28,7 +28,7 @@ namespace GrowaloneXNAEdition
         /// </summary>
         public bool bDead { get { return dead; } set { dead = value; deadAnim = 0; } }
         public Texture2D ironFistOverlay;
-        public PlayerSprite(Texture2D sprite, Texture2D iFO) : base(sprite) { ironFistOverlay = iFO; }
+        public PlayerSprite(Texture2D sprite, Texture2D fistOverlay) : base(sprite) { ironFistOverlay = fistOverlay; }
         public override void Update(Growalone growalone, float fElapsedTime)
         {
             fTimer += fElapsedTime;

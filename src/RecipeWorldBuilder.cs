@@ -14,7 +14,7 @@ namespace GrowaloneXNAEdition
             int x = 0;
             int y = 10;
 
-            World largelaberinth = new World();
+            World recipeWorld = new World();
             
             // First, empty out the whole map
             for (int X = 0; X < 100; X++)
@@ -22,8 +22,8 @@ namespace GrowaloneXNAEdition
                 for (int Y = 0; Y < 60; Y++)
                 {
                     // Both layers get a fresh Block everywhere, so no map cell is left null.
-                    largelaberinth.Map[X, Y, 0] = new Block();
-                    largelaberinth.Map[X, Y, 1] = new Block();
+                    recipeWorld.Map[X, Y, 0] = new Block();
+                    recipeWorld.Map[X, Y, 1] = new Block();
                 }
             }
 
@@ -32,11 +32,11 @@ namespace GrowaloneXNAEdition
             int wallHead;
 
             // Fill the initial "starting block" in the middle of the next big block. Also puts a sign with some text on it nearby... For the directions
-            largelaberinth.Map[x + 1, y + 2, 0] = new Block(10);
-            largelaberinth.Map[x + 1, y + 3, 0] = new Block(8);
-            largelaberinth.Map[x + 2, y + 3, 0] = new Block(16);
-            largelaberinth.Map[x + 2, y + 2, 0] = new Block(46);
-            largelaberinth.Map[x + 2, y + 2, 0].StringData[0] = "Welcome to the Recipe World!\nThis world is designed to\nshow you all the recipes\nin Growalone!!";
+            recipeWorld.Map[x + 1, y + 2, 0] = new Block(10);
+            recipeWorld.Map[x + 1, y + 3, 0] = new Block(8);
+            recipeWorld.Map[x + 2, y + 3, 0] = new Block(16);
+            recipeWorld.Map[x + 2, y + 2, 0] = new Block(46);
+            recipeWorld.Map[x + 2, y + 2, 0].StringData[0] = "Welcome to the Recipe World!\nThis world is designed to\nshow you all the recipes\nin Growalone!!";
 
 
             // Need to create a grow-barrier border around the sides and bottom of the small block
@@ -44,18 +44,18 @@ namespace GrowaloneXNAEdition
             // Left outer wall at column x, rows y to y+7.
             while (i < 8)
             {
-                largelaberinth.Map[0 + x, i + y, 0] = new Block(82);
+                recipeWorld.Map[0 + x, i + y, 0] = new Block(82);
                 i++;
             }
 
-            largelaberinth.Map[1 + x, 0 + y, 0] = new Block(82);
-            largelaberinth.Map[1 + x, 7 + y, 0] = new Block(82);
-            largelaberinth.Map[2 + x, 0 + y, 0] = new Block(82);
-            largelaberinth.Map[2 + x, 7 + y, 0] = new Block(82);
-            largelaberinth.Map[3 + x, 0 + y, 0] = new Block(82);
-            largelaberinth.Map[3 + x, 7 + y, 0] = new Block(82);
-            largelaberinth.Map[4 + x, 0 + y, 0] = new Block(82);
-            largelaberinth.Map[4 + x, 7 + y, 0] = new Block(82);
+            recipeWorld.Map[1 + x, 0 + y, 0] = new Block(82);
+            recipeWorld.Map[1 + x, 7 + y, 0] = new Block(82);
+            recipeWorld.Map[2 + x, 0 + y, 0] = new Block(82);
+            recipeWorld.Map[2 + x, 7 + y, 0] = new Block(82);
+            recipeWorld.Map[3 + x, 0 + y, 0] = new Block(82);
+            recipeWorld.Map[3 + x, 7 + y, 0] = new Block(82);
+            recipeWorld.Map[4 + x, 0 + y, 0] = new Block(82);
+            recipeWorld.Map[4 + x, 7 + y, 0] = new Block(82);
 
             int mapX = 5;
             int mapY = 0;
@@ -68,25 +68,25 @@ namespace GrowaloneXNAEdition
                 // Need to create a grow-barrier border around the sides and bottom of the small block
                 if (mapY == 0)
                 {
-                    largelaberinth.Map[mapX + x, 0 + y + mapY, 0] = new Block(82);
+                    recipeWorld.Map[mapX + x, 0 + y + mapY, 0] = new Block(82);
                 }
                 else
                 {
-                    largelaberinth.Map[mapX + x, 0 + y + mapY, 0] = new Block(0);
+                    recipeWorld.Map[mapX + x, 0 + y + mapY, 0] = new Block(0);
                 }
 
-                largelaberinth.Map[mapX + x, 2 + y + mapY, 0] = new Block(74); // Enchanter
-                largelaberinth.Map[mapX + x, 2 + y + mapY, 0].IntData[0] = k.Value.result;
-                largelaberinth.Map[mapX + x, 2 + y + mapY, 0].IntData[2] = 1019;
+                recipeWorld.Map[mapX + x, 2 + y + mapY, 0] = new Block(74); // Enchanter
+                recipeWorld.Map[mapX + x, 2 + y + mapY, 0].IntData[0] = k.Value.result;
+                recipeWorld.Map[mapX + x, 2 + y + mapY, 0].IntData[2] = 1019;
 
-                largelaberinth.Map[mapX + x, 4 + y + mapY, 0] = new Block(46); // Sign
-                largelaberinth.Map[mapX + x, 4 + y + mapY, 0].StringData[0] = ItemData.ReturnItemName(k.Key.i1) + " + " + ItemData.ReturnItemName(k.Key.i2) + " = " + ItemData.ReturnItemName(k.Value.result);
+                recipeWorld.Map[mapX + x, 4 + y + mapY, 0] = new Block(46); // Sign
+                recipeWorld.Map[mapX + x, 4 + y + mapY, 0].StringData[0] = ItemData.ReturnItemName(k.Key.i1) + " + " + ItemData.ReturnItemName(k.Key.i2) + " = " + ItemData.ReturnItemName(k.Value.result);
 
-                largelaberinth.Map[mapX + x, 3 + y + mapY, 0] = new Block(16); // Orb left
-                largelaberinth.Map[mapX + x, 5 + y + mapY, 0] = new Block(16); // Orb right
+                recipeWorld.Map[mapX + x, 3 + y + mapY, 0] = new Block(16); // Orb left
+                recipeWorld.Map[mapX + x, 5 + y + mapY, 0] = new Block(16); // Orb right
 
                 // Adds a grow barrier "wall" at the bottom of the cell
-                largelaberinth.Map[mapX + x, 7 + y + mapY, 0] = new Block(82);
+                recipeWorld.Map[mapX + x, 7 + y + mapY, 0] = new Block(82);
 
                 mapX += 1;
 
@@ -97,14 +97,14 @@ namespace GrowaloneXNAEdition
                     mapX -= 1;
 
 
-                    largelaberinth.Map[mapX + 1 + x, 0 + y + mapY, 0] = new Block(82);
-                    largelaberinth.Map[mapX + 1 + x, 7 + y + mapY, 0] = new Block(82);
+                    recipeWorld.Map[mapX + 1 + x, 0 + y + mapY, 0] = new Block(82);
+                    recipeWorld.Map[mapX + 1 + x, 7 + y + mapY, 0] = new Block(82);
 
                     mapX += 1;
                     l = 0;
                     while (l < 8)
                     {
-                        largelaberinth.Map[mapX + 1 + x, l + y + mapY, 0] = new Block(82);
+                        recipeWorld.Map[mapX + 1 + x, l + y + mapY, 0] = new Block(82);
                         l++;
                     }
 
@@ -114,13 +114,13 @@ namespace GrowaloneXNAEdition
                     wallHead = 0;
                     while (wallHead < 8)
                     {
-                        largelaberinth.Map[mapX + x, wallHead + y + mapY, 0] = new Block(82);
+                        recipeWorld.Map[mapX + x, wallHead + y + mapY, 0] = new Block(82);
                         wallHead++;
                     }
                     mapX += 1;
 
-                    largelaberinth.Map[mapX + x, 0 + y + mapY, 0] = new Block(0);
-                    largelaberinth.Map[mapX + x, 0 + y + 7 + mapY, 0] = new Block(82);
+                    recipeWorld.Map[mapX + x, 0 + y + mapY, 0] = new Block(0);
+                    recipeWorld.Map[mapX + x, 0 + y + 7 + mapY, 0] = new Block(82);
 
                     mapX += 1;
 
@@ -135,11 +135,11 @@ namespace GrowaloneXNAEdition
             // this puts barriers at column 5, rows 0 and 7.
             if (mapY == 0)
             {
-                largelaberinth.Map[mapX + x, 0 + y + mapY, 0] = new Block(82);
-                largelaberinth.Map[mapX + x, 7 + y + mapY, 0] = new Block(82);
+                recipeWorld.Map[mapX + x, 0 + y + mapY, 0] = new Block(82);
+                recipeWorld.Map[mapX + x, 7 + y + mapY, 0] = new Block(82);
             } else 
                    {
-                largelaberinth.Map[mapX + x, 7 + y + mapY, 0] = new Block(82);
+                recipeWorld.Map[mapX + x, 7 + y + mapY, 0] = new Block(82);
             }
 
 
@@ -148,15 +148,15 @@ namespace GrowaloneXNAEdition
             int z = 0;
             while (z < 8)
             {
-                largelaberinth.Map[mapX + x, z + y + mapY, 0] = new Block(82);
+                recipeWorld.Map[mapX + x, z + y + mapY, 0] = new Block(82);
                 z++;
             }
 
-            largelaberinth.weatherMachine = WeatherMachine.Space;
+            recipeWorld.weatherMachine = WeatherMachine.Space;
 
-            largelaberinth.Map[99, 59, 0] = new Block (38);
+            recipeWorld.Map[99, 59, 0] = new Block (38);
 
-            return largelaberinth;
+            return recipeWorld;
         }
     }
 }

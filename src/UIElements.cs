@@ -294,10 +294,10 @@ namespace GrowaloneXNAEdition
         /// add_button|text[|size[|colour]]. Other commands are ignored, and a known command without
         /// a text field throws.
         /// </summary>
-        public void Generate(string dd, SpriteFont sf, Texture2D[,] tileTextures)
+        public void Generate(string dialogData, SpriteFont sf, Texture2D[,] tileTextures)
         {
             // Appends to Items without clearing, so calling Generate twice stacks both menus.
-            foreach(string l in dd.Split('\n'))
+            foreach(string l in dialogData.Split('\n'))
             {
                 string[] attributes = l.Split('|');
                 switch(attributes[0])
