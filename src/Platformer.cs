@@ -3223,10 +3223,10 @@ namespace GrowaloneXNAEdition
                                 if ((0.985f < layerScale && 0.995f > layerScale) || !growalone.playerData.Experimental3D)
                                 {
                                     spriteBatch.Draw(spriteTiles[st, 0], new Vector2((int)(x * nTileWidth - xoffset), (int)(y * nTileHeight - yoffset)), null, Color.White, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
-                                    Texture2D tmp = spriteTiles[st, 0];
-                                    if (growalone.flags.TryGetValue(t.StringData[0], out tmp))
+                                    Texture2D flagTexture;
+                                    if (growalone.flags.TryGetValue(t.StringData[0], out flagTexture))
                                     {
-                                        spriteBatch.Draw(tmp, new Vector2((int)(x * nTileWidth - xoffset) + 9, (int)(y * nTileHeight - yoffset) + 6), null, Color.White, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
+                                        spriteBatch.Draw(flagTexture, new Vector2((int)(x * nTileWidth - xoffset) + 9, (int)(y * nTileHeight - yoffset) + 6), null, Color.White, 0, new Vector2(0, 0), 1.0f, SpriteEffects.None, 0);
                                     }
                                 }
                             }
